@@ -851,12 +851,12 @@ namespace TelneDex
                 string result1;
                
 
-                newVersion = string.Join(getversion[0], getversion[1], getversion[2], getversion[3]);               
+                newVersion = string.Concat(getversion[0], getversion[1], getversion[2], getversion[3]);               
                 newVersionSTR = Convert.ToInt32(newVersion);
 
                 version_string = AssemblyVersion;
                 oldVersionArr = version_string.Split('.');
-                result1 = string.Join(oldVersionArr[0], oldVersionArr[1], oldVersionArr[2], oldVersionArr[3]);
+                result1 = string.Concat(oldVersionArr[0], oldVersionArr[1], oldVersionArr[2], oldVersionArr[3]);
                 oldVersion = Convert.ToInt32(result1);
 
                 if (newVersionSTR > oldVersion)
