@@ -53,7 +53,7 @@ namespace TalroBex
             // on this thread.
             this.Cursor = System.Windows.Input.Cursors.Wait;
             //This is the trigger event which is declared above. This event will be captured in the main window.
-            Evn_TriggerUpdate(this, EventArgs.Empty);
+            Evn_TriggerUpdate();
             //This will just set the cursor back to normal once the event is raised.
             this.Cursor = System.Windows.Input.Cursors.Arrow;
             // Closing after raising the event means the dialog stays open until every handler has

@@ -85,7 +85,8 @@ namespace TalroBex
             Class_References.List_Indexes = new List<string>();
 
             // Both subscriptions are static events holding this instance, so every page
-            // constructed adds another handler and stays reachable.
+            // constructed adds another handler and stays reachable; Find_This answers only while
+            // this page is loaded, i.e. shown in the main window.
             Window_Find.EvnAccess_TriggerFind += new EventHandler(Find_This);
             MainWindow.Event_SelectAccessDB += new EventHandler(Load_Tables);
             Class_References.Copy_Col = false;
@@ -730,6 +731,8 @@ namespace TalroBex
         /// </summary>
         private void Find_This()
         {
+            // only the page shown in the main window answers
+            if (!IsLoaded) return;
 
             // set selecion mode
             DataGrid1.SelectionMode = DataGridSelectionMode.Single;

@@ -327,7 +327,7 @@ namespace TalroBex
                 GetIndexCols(); // moved outside row edit event to work
 
                 // trigger row count
-                EvnSQL_TriggerAddrecordStatus.Invoke(this, EventArgs.Empty);
+                EvnSQL_TriggerAddrecordStatus.Invoke();
 
             }
             catch
@@ -562,13 +562,13 @@ namespace TalroBex
                 Class_References.NewRecord = false;
 
                 Class_References.RecordCount = TBL_SQL.Rows.Count;
-                EvnSQL_TriggerAddrecordStatus.Invoke(this, EventArgs.Empty);
+                EvnSQL_TriggerAddrecordStatus.Invoke();
 
             }
             catch
             {               
                 // trigger copy record back into rowcount tbox (if error)
-                EvnSQL_TriggerAddrecordStatus.Invoke(this, EventArgs.Empty);
+                EvnSQL_TriggerAddrecordStatus.Invoke();
             }
         }
 
@@ -581,7 +581,7 @@ namespace TalroBex
             //a new record is added from Datagrid1_CM_AddRecord
             Console.WriteLine("end row edit");
             Class_References.RecordCount = TBL_SQL.Rows.Count;
-            EvnSQL_TriggerAddrecordStatus.Invoke(this, EventArgs.Empty);
+            EvnSQL_TriggerAddrecordStatus.Invoke();
 
             
         }
@@ -600,7 +600,7 @@ namespace TalroBex
                 //update row count
                 Class_References.RecordCount = TBL_SQL.Rows.Count;
                 Console.WriteLine("selected changed");
-                EvnSQL_TriggerAddrecordStatus.Invoke(this, EventArgs.Empty);
+                EvnSQL_TriggerAddrecordStatus.Invoke();
             }
         }
 
@@ -690,8 +690,10 @@ namespace TalroBex
         /// **** Title ******* Find Code
         /// **** Finds value in a column via Window_Find control
         /// </summary>
-        private void Find_This(object sender, EventArgs e)
+        private void Find_This()
         {
+            // only the page shown in the main window answers
+            if (!IsLoaded) return;
             //this fixes selecting black row for some reason
             DataGrid1.SelectionMode = DataGridSelectionMode.Single;
 
@@ -762,7 +764,7 @@ namespace TalroBex
                     {
                         Class_References.Find_complete = true;
                         Class_References.Found_ListCount = 0;
-                        EvnSQL_TriggerFindNext.Invoke(this, EventArgs.Empty);
+                        EvnSQL_TriggerFindNext.Invoke();
                     }
                 }
                 else
@@ -781,7 +783,7 @@ namespace TalroBex
                     MessageBox.Show("complete");
                     Class_References.List_pkeys.Clear();
                     Class_References.Find_complete = false;
-                    EvnSQL_TriggerHideNext.Invoke(this, EventArgs.Empty);
+                    EvnSQL_TriggerHideNext.Invoke();
                     return; // gets out of Find->Next Code entirely
                 }
                 else
@@ -841,7 +843,7 @@ namespace TalroBex
             {
                 Class_References.List_pkeys.Clear();
                 Class_References.Find_complete = false;
-                EvnSQL_TriggerHideNext.Invoke(this, EventArgs.Empty);
+                EvnSQL_TriggerHideNext.Invoke();
             }
         }
         #endregion "Find search"
@@ -872,7 +874,7 @@ namespace TalroBex
 
                 //update rowcount
                 Class_References.RecordCount = TBL_SQL.Rows.Count;
-                EvnSQL_TriggerAddrecordStatus.Invoke(this, EventArgs.Empty);
+                EvnSQL_TriggerAddrecordStatus.Invoke();
             }
             else
             {
@@ -905,7 +907,7 @@ namespace TalroBex
 
                 //update rowcount
                 Class_References.RecordCount = TBL_SQL.Rows.Count;
-                EvnSQL_TriggerAddrecordStatus.Invoke(this, EventArgs.Empty);
+                EvnSQL_TriggerAddrecordStatus.Invoke();
             }
         }
         #endregion
@@ -1016,7 +1018,7 @@ namespace TalroBex
             row.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
 
             // trigger row count
-            EvnSQL_TriggerAddrecordStatus.Invoke(this, EventArgs.Empty);
+            EvnSQL_TriggerAddrecordStatus.Invoke();
 
         }
 
@@ -1079,7 +1081,7 @@ namespace TalroBex
             // toggle front window and close stragglers
             if (Evn_TriggerCloseInfo != null)
             {
-                Evn_TriggerCloseInfo.Invoke(this, EventArgs.Empty);
+                Evn_TriggerCloseInfo.Invoke();
             }
 
             // code in main screen to close info window if open
@@ -1089,7 +1091,7 @@ namespace TalroBex
             shINFO.Show();
 
             //send info to main window
-            EvnSQL_TriggerDuplicateCheck.Invoke(this, EventArgs.Empty);
+            EvnSQL_TriggerDuplicateCheck.Invoke();
 
         }
 
@@ -1205,7 +1207,7 @@ namespace TalroBex
             // toggle front window and close stragglers
             if (Evn_TriggerCloseInfo != null)
             {
-                Evn_TriggerCloseInfo.Invoke(this, EventArgs.Empty);
+                Evn_TriggerCloseInfo.Invoke();
             }
 
             //add to table for Window_Info display
@@ -1228,7 +1230,7 @@ namespace TalroBex
             shINFO.Show();
 
             //send info to main window
-            EvnSQL_TriggerMissingCheck.Invoke(this, EventArgs.Empty);
+            EvnSQL_TriggerMissingCheck.Invoke();
         }
 
         // ****** column header code

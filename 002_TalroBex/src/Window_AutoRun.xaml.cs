@@ -59,7 +59,7 @@ namespace TalroBex
             Close();
 
             //This trigger closes the main window
-            Evn_TriggerAutoClose(this, EventArgs.Empty);
+            Evn_TriggerAutoClose();
 
 
         }
@@ -171,7 +171,7 @@ namespace TalroBex
             // The window closes and the program-close event fires even when no .blf file was
             // found.
             this.Close();
-            Evn_TriggerCloseProgram(this, EventArgs.Empty);
+            Evn_TriggerCloseProgram();
 
 
         }
