@@ -24,8 +24,6 @@ namespace TalroBex
             Page_SQL.EvnSQL_TriggerFindNext += Show_FindNext;
             Page_SQL.EvnSQL_TriggerHideNext += Hide_FindNext;
             MainWindow.Evn_TriggerCloseFind += Close;
-
-            txt_Find.Focus();
         }
 
         private void btn_Find_Click(object sender, RoutedEventArgs e)
