@@ -788,11 +788,7 @@ namespace TalroBex
                 }
                 else
                 {
-                    Class_References.Found_PkeyNo =
-                    Convert.ToInt32(Class_References.List_pkeys[Class_References.Found_ListCount]);
-
-                    // The counter moves on after the key is read, so the shared code below uses
-                    // the next entry.
+                    // The counter moves on, so the shared code below uses the next entry.
                     Class_References.Found_ListCount ++;
                 }
 
