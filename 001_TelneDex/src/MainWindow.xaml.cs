@@ -495,8 +495,14 @@ namespace TelneDex
                 string rangestop = txt_RangeEnd.Text;
                 string[] rangestopSplit = rangestop.Split('.');
 
-                int istart = Convert.ToInt32(rangestartSplit[3]);
-                int iend = Convert.ToInt32(rangestopSplit[3]);
+                int istart;
+                int iend;
+                // both addresses need four parts, the last one a number
+                if (rangestartSplit.Length != 4 || rangestopSplit.Length != 4 || !int.TryParse(rangestartSplit[3], out istart) || !int.TryParse(rangestopSplit[3], out iend))
+                {
+                    MessageBox.Show("Enter the range start and end as IP addresses, e.g. 192.168.1.1", "Range Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                    return;
+                }
 
                 int totalCount = iend - istart;
                 int counter = Convert.ToInt32(rangestartSplit[3]);
@@ -555,6 +561,8 @@ namespace TelneDex
         {
             if (DataGrid1.Items.Count > 0)
             {
+                // the clicked PING button's own row is pinged; the click does not select it
+                DataGrid1.SelectedItem = ((FrameworkElement)sender).DataContext;
                 LocalPing();
             }
         }
@@ -708,6 +716,7 @@ namespace TelneDex
                     btn_LoadRange.IsEnabled = true;
                     Cursor = Cursors.Arrow;
                     Class_References.BreakPing = false;
+                    Class_References.AllPing = false;
                     return;
                 }
 
@@ -761,7 +770,7 @@ namespace TelneDex
         }
         private void MenuItem_CheckUpdate_Click(object sender, RoutedEventArgs e)
         {
-            Check_Version();
+            Check_Version(true);
         }
 
         private void btn_LoadRange_Click(object sender, RoutedEventArgs e)
@@ -781,6 +790,8 @@ namespace TelneDex
 
         private void Datagrid1_Ping(object sender, RoutedEventArgs e)
         {
+            // the menu acts on the selected row, and there may be none
+            if (DataGrid1.SelectedIndex < 0) return;
             int selectedIndex = DataGrid1.SelectedIndex;
             DataGrid1.SelectedItem = DataGrid1.Items[selectedIndex];
             DataRowView row = (DataRowView)DataGrid1.SelectedItem;
@@ -820,7 +831,7 @@ namespace TelneDex
         }
 
         #region VERSION CONTROL
-        private void Check_Version()
+        private void Check_Version(bool manual = false)
         {
             try
             {
@@ -843,21 +854,21 @@ namespace TelneDex
                 }
 
                 string newVersion;
-                int newVersionSTR;
+                Version newVersionSTR;
 
-                int oldVersion;
+                Version oldVersion;
                 string version_string;
                 string[] oldVersionArr;
                 string result1;
                
 
-                newVersion = string.Concat(getversion[0], getversion[1], getversion[2], getversion[3]);               
-                newVersionSTR = Convert.ToInt32(newVersion);
+                newVersion = string.Join(".", getversion[0], getversion[1], getversion[2], getversion[3]);               
+                newVersionSTR = new Version(newVersion);
 
                 version_string = AssemblyVersion;
                 oldVersionArr = version_string.Split('.');
-                result1 = string.Concat(oldVersionArr[0], oldVersionArr[1], oldVersionArr[2], oldVersionArr[3]);
-                oldVersion = Convert.ToInt32(result1);
+                result1 = string.Join(".", oldVersionArr[0], oldVersionArr[1], oldVersionArr[2], oldVersionArr[3]);
+                oldVersion = new Version(result1);
 
                 if (newVersionSTR > oldVersion)
                 {
@@ -866,8 +877,10 @@ namespace TelneDex
                     MessageBox.Show();
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // a check the user asked for says why it failed; the one at start stays quiet
+                if (manual) MessageBox.Show("Could not check for updates\n" + ex.Message, "Update Error", MessageBoxButton.OK, MessageBoxImage.Warning);
             }
 
            
@@ -908,25 +921,28 @@ namespace TelneDex
 
             string applicationPath = AppDomain.CurrentDomain.BaseDirectory;
 
-            //REM DOWNLOAD ZIP FILE
-            WebClient client = new WebClient();
-            client.DownloadFile("https://downloads.example/Downloads/TelneDex/TelneDex.zip", applicationPath + @"\TelneDex.zip");
-          
-          
-            WebClient client1 = new WebClient();
-            client1.DownloadFile("https://downloads.example/Downloads/Update/Update_Program.exe", applicationPath + @"\Update_Program.exe");
-
-     
-
-            WebClient client3 = new WebClient();
-            client3.DownloadFile("https://downloads.example/Downloads/TelneDex/info.txt", applicationPath + @"\info.txt");
-
-
-      
-
-            if (File.Exists(applicationPath + @"\Update_Program.exe") == true)
+            try
             {
-                Process.Start(applicationPath + @"\Update_Program.exe");
+                //REM DOWNLOAD ZIP FILE
+                WebClient client = new WebClient();
+                client.DownloadFile("https://downloads.example/Downloads/TelneDex/TelneDex.zip", applicationPath + @"\TelneDex.zip");
+
+                WebClient client1 = new WebClient();
+                client1.DownloadFile("https://downloads.example/Downloads/Update/Update_Program.exe", applicationPath + @"\Update_Program.exe");
+
+                WebClient client3 = new WebClient();
+                client3.DownloadFile("https://downloads.example/Downloads/TelneDex/info.txt", applicationPath + @"\info.txt");
+
+                if (File.Exists(applicationPath + @"\Update_Program.exe") == true)
+                {
+                    Process.Start(applicationPath + @"\Update_Program.exe");
+                }
+            }
+            catch (Exception ex)
+            {
+                Cursor = Cursors.Arrow;
+                MessageBox.Show("The update could not be downloaded\n" + ex.Message, "Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
             }
 
             Cursor = Cursors.Arrow;
@@ -941,6 +957,8 @@ namespace TelneDex
             
             #region Add Device Name
 
+            // the menu acts on the selected row, and there may be none
+            if (DataGrid1.SelectedIndex < 0) return;
             Cursor = Cursors.Wait;
 
             int selectedIndex = DataGrid1.SelectedIndex;

@@ -63,5 +63,12 @@ namespace TelneDex
                 chk_UpdateCheck.Content = "Never check for updates";
             }
         }
+
+        //The registry key is released when the dialog closes.
+        protected override void OnClosed(EventArgs e)
+        {
+            Reg_Save.Close();
+            base.OnClosed(e);
+        }
     }
 }
