@@ -2,6 +2,8 @@ using System;
 using System.Data;
 using System.IO;
 using System.Net;
+using System.Security.Cryptography;
+using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
@@ -170,6 +172,9 @@ namespace TalroBex
                     else
                     {
                         var tst = Reg_Get.GetValue("SQL_Password").ToString();
+                        // Kept encrypted for this Windows user; a value saved in plain text before is read as it is.
+                        try { tst = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(tst), null, DataProtectionScope.CurrentUser)); }
+                        catch (Exception) { }
                         Class_References.SQL_Password = tst;
                         txt_PW.Password = tst;
                     }
@@ -368,7 +373,7 @@ namespace TalroBex
         {
             if (change == true)
             {
-                Reg_Save.SetValue("SQL_Password", txt_PW.Password);
+                Reg_Save.SetValue("SQL_Password", Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(txt_PW.Password), null, DataProtectionScope.CurrentUser)));
                 Class_References.SQL_Password = txt_PW.Password;
                 change = false;
             }
@@ -452,7 +457,7 @@ namespace TalroBex
         /// <summary>
         ///  Check for new versions
         /// </summary>
-        private void Check_Version()
+        private void Check_Version(bool manual = false)
         {
             try
             {
@@ -466,12 +471,12 @@ namespace TalroBex
                     string responseFromServer = reader.ReadToEnd();
                     versions = responseFromServer.Split('.');
                 }
-                string server_version = string.Concat(versions[0], versions[1], versions[2], versions[3]);
-                Int32 server_version_no = Convert.ToInt32(server_version);
+                string server_version = string.Join(".", versions[0], versions[1], versions[2], versions[3]);
+                Version server_version_no = new Version(server_version);
 
                 string[] version_compare = AssemblyVersion.Split('.');
-                string current_version = string.Concat(version_compare[0], version_compare[1], version_compare[2], version_compare[3]);
-                Int32 current_version_no = Convert.ToInt32(current_version);
+                string current_version = string.Join(".", version_compare[0], version_compare[1], version_compare[2], version_compare[3]);
+                Version current_version_no = new Version(current_version);
 
                 if (server_version_no > current_version_no)
                 {
@@ -479,7 +484,11 @@ namespace TalroBex
                     MD_Download.Show();
                 }
             }
-            catch (Exception) { }
+            catch (Exception ex)
+            {
+                // a check the user asked for says why it failed; the one at start stays quiet
+                if (manual) MessageBox.Show("Could not check for updates\n" + ex.Message, "Update Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+            }
         }
 
         private void Remove_OldUpdates()
@@ -513,18 +522,27 @@ namespace TalroBex
 
             string _currpath = AppDomain.CurrentDomain.BaseDirectory;
 
-            WebClient webClient = new WebClient();
-            webClient.DownloadFile("https://downloads.example/Downloads/TalroBex/TalroBex.zip", _currpath + "\\TalroBex.zip");
-
-            WebClient webClient2 = new WebClient();
-            webClient2.DownloadFile("https://downloads.example/Downloads/Update/Update_Program.exe", _currpath + "\\Update_Program.exe"); //Update_Program downloaded and saved as _currpath + "\\Update_Program.exe"
-
-            WebClient webClient3 = new WebClient();
-            webClient3.DownloadFile("https://downloads.example/Downloads/TalroBex/info.txt", _currpath + "\\info.txt");
-
-            if (File.Exists(_currpath + "\\Update_Program.exe"))
+            try
             {
-                System.Diagnostics.Process.Start(_currpath + "\\Update_Program.exe");
+                WebClient webClient = new WebClient();
+                webClient.DownloadFile("https://downloads.example/Downloads/TalroBex/TalroBex.zip", _currpath + "\\TalroBex.zip");
+
+                WebClient webClient2 = new WebClient();
+                webClient2.DownloadFile("https://downloads.example/Downloads/Update/Update_Program.exe", _currpath + "\\Update_Program.exe"); //Update_Program downloaded and saved as _currpath + "\\Update_Program.exe"
+
+                WebClient webClient3 = new WebClient();
+                webClient3.DownloadFile("https://downloads.example/Downloads/TalroBex/info.txt", _currpath + "\\info.txt");
+
+                if (File.Exists(_currpath + "\\Update_Program.exe"))
+                {
+                    System.Diagnostics.Process.Start(_currpath + "\\Update_Program.exe");
+                }
+            }
+            catch (Exception ex)
+            {
+                this.Cursor = System.Windows.Input.Cursors.Arrow;
+                MessageBox.Show("The update could not be downloaded\n" + ex.Message, "Update Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                return;
             }
 
             this.Cursor = System.Windows.Input.Cursors.Arrow;
@@ -538,7 +556,7 @@ namespace TalroBex
 
         private void MenuItem_CheckUpdate_Click(object sender, RoutedEventArgs e)
         {
-            Check_Version();
+            Check_Version(true);
         }
 
         private void mnu_Checked_Clicked(object sender, RoutedEventArgs e)

@@ -89,5 +89,13 @@ namespace TalroBex
             }
 
         }
+
+        //The registry keys are released when the dialog closes.
+        protected override void OnClosed(EventArgs e)
+        {
+            Reg_Save.Close();
+            Reg_Get?.Close();
+            base.OnClosed(e);
+        }
     }
 }

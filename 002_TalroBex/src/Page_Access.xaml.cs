@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -279,8 +280,7 @@ namespace TalroBex
         private void Add_New_Record()
         {
             Class_References.NewRecord = true;
-            // Count before the Add equals the index of the appended row, as long as the grid view
-            // is unsorted.
+            // Count before the Add is the row's index in the table; its grid index is read after the Add.
             int newIndex = TBL_ACCESS.Rows.Count;
 
             try
@@ -302,11 +302,14 @@ namespace TalroBex
                 }
 
                 TBL_ACCESS.Rows.Add(newRow);
+                // where the row stands in the grid, which differs from the table once a header sorts it
+                newIndex = DataGrid1.Items.IndexOf(TBL_ACCESS.DefaultView.Cast<DataRowView>().First(v => v.Row == newRow));
                 DataGrid1.SelectedIndex = newIndex;
 
                 DataGrid1.ScrollIntoView(DataGrid1.Items[DataGrid1.SelectedIndex], DataGrid1.Columns[Class_References.col_index]);
-                // ContainerFromItem returns null when the row has not been realized; the cast then
-                // fails on MoveFocus and lands in the catch.
+                // ContainerFromItem returns null until the row is realized, which the layout pass
+                // after the scroll does.
+                DataGrid1.UpdateLayout();
                 var dataGridRow = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromItem(DataGrid1.Items[DataGrid1.SelectedIndex]);
                 dataGridRow.MoveFocus(new System.Windows.Input.TraversalRequest(FocusNavigationDirection.Next));
 
@@ -335,6 +338,8 @@ namespace TalroBex
                 MessageBox.Show("Can not create new index number in columns \n" + indexcolname + "\nDuplicate must be removed before new record can be added",
                     "Record Add Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 Class_References.NewRecord = false;
+                // the placeholder row leaves the grid again, as no new record is pending
+                if (newRow.RowState == DataRowState.Added) TBL_ACCESS.Rows.Remove(newRow);
             }
  
         }  // end of Add_New_Record()
@@ -383,7 +388,8 @@ namespace TalroBex
 
             DataGridCellInfo cell = DataGrid1.CurrentCell;
             DataGridColumn col = cell.Column;
-            if (col != null)
+            // The blank new-item row at the bottom holds no record yet, so it is passed over.
+            if (col != null && cell.Item is DataRowView)
             {
 
                 // get selected col name and remove __
@@ -408,16 +414,17 @@ namespace TalroBex
                     Class_References.OldValue = element.Tag.ToString();
                 }
 
-                // get primary key with selected table
+                // get primary key with selected table; without a one-column key IndexOf gives -1
+                // and no key value or type is read
                 int int_pkCol = TBL_ACCESS.Columns.IndexOf(Class_References.PK_TBL);
-                // For the new-row placeholder or any row not in the table, IndexOf returns -1 and
-                // the indexer throws.
-                Class_References.PK_Value = ((DataRowView)DataGrid1.Items[Convert.ToInt32(Class_References.SelectedRowint)]).Row.ItemArray[int_pkCol].ToString();
+                if (int_pkCol >= 0)
+                {
+                    Class_References.PK_Value = ((DataRowView)DataGrid1.Items[Convert.ToInt32(Class_References.SelectedRowint)]).Row.ItemArray[int_pkCol].ToString();
 
-
-                // update colname data types with selected table
-                Type t = TBL_ACCESS.Rows[0][GetPK(Class_References.Selected_TBL)].GetType();
-                Class_References.PK_Type = t.Name;
+                    // update colname data types with selected table
+                    Type t = TBL_ACCESS.Columns[int_pkCol].DataType;
+                    Class_References.PK_Type = t.Name;
+                }
                 Console.WriteLine("PK Type: " + Class_References.PK_Type);
 
                 DataColumn d_col = TBL_ACCESS.Columns[Class_References.SelectedColname];
@@ -473,18 +480,22 @@ namespace TalroBex
 
                     string columnName = ((System.Windows.Data.Binding)col.Binding).Path.Path;
 
-                    // Only text columns give a TextBox; a check-box column makes el null and the
-                    // next line throws.
+                    // A text column gives a TextBox, a Yes/No column a CheckBox.
                     TextBox el = e.EditingElement as TextBox;
 
-                    Class_References.NewValue = el.Text;
+                    Class_References.NewValue = el != null ? el.Text : Convert.ToString(((CheckBox)e.EditingElement).IsChecked);
+                    // the edited column, whichever header the mouse has crossed since the cell was entered
+                    Class_References.SelectedColname = col.Header.ToString().Replace("__", "_");
                 }
             }
             
 
-            // The write path is chosen by the NewRecord flag, not by whether the edited row is the
-            // new one.
-            if (!Class_References.NewRecord)
+            // A row typed into the grid's blank new-item row is not in the file yet and has no key
+            // to update by; RowEditEnding inserts it.
+            if ((e.Row.Item as DataRowView)?.IsNew == true) return;
+
+            // Only an edit of the pending new row fills that row; any other row is updated by its key.
+            if (!Class_References.NewRecord || (e.Row.Item as DataRowView)?.Row != newRow)
             {
                 UpdateCell();
             }
@@ -515,9 +526,7 @@ namespace TalroBex
                         {
                             string pkval = Convert.ToString(Class_References.PK_Value);
                             c.Connection = OLEConnection_ACCESS;
-                            // The key column name is not bracketed here, unlike the table and
-                            // column names, so a key name with spaces breaks the statement.
-                            c.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] SET [" + Class_References.SelectedColname + "] = ? where " + Class_References.PK_TBL + " = ?";
+                            c.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] SET [" + Class_References.SelectedColname + "] = ? where [" + Class_References.PK_TBL + "] = ?";
                             c.Parameters.AddWithValue("@newValue", Class_References.NewValue);
                             c.Parameters.AddWithValue("@pkValue", pkval ?? string.Empty);
                             c.ExecuteNonQuery();
@@ -528,13 +537,12 @@ namespace TalroBex
                         if (!string.IsNullOrEmpty(Class_References.NewValue))
                         {
                             string pkval = Convert.ToString(Class_References.PK_Value);
-                            // Every non-String column goes through Convert.ToInt32, so decimal,
-                            // date or boolean columns fail here and reach the message box.
-                            int integerValue = Convert.ToInt32(Class_References.NewValue);
+                            // The entry is converted to the column's own type (number, date, Yes/No)
+                            // as the grid shows it, and sent as a parameter like the key.
+                            object typedValue = Convert.ChangeType(Class_References.NewValue, TBL_ACCESS.Columns[Class_References.SelectedColname].DataType, CultureInfo.InvariantCulture);
                             c.Connection = OLEConnection_ACCESS;
-                            // The converted integer is put into the SQL text; only the key value
-                            // is sent as a parameter.
-                            c.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] SET [" + Class_References.SelectedColname + "] = " + integerValue + " where " + Class_References.PK_TBL + " = ?";
+                            c.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] SET [" + Class_References.SelectedColname + "] = ? where [" + Class_References.PK_TBL + "] = ?";
+                            c.Parameters.AddWithValue("@newValue", typedValue);
                             c.Parameters.AddWithValue("@pkValue", pkval ?? string.Empty);
                             c.ExecuteNonQuery();
                         }
@@ -550,7 +558,7 @@ namespace TalroBex
                             // gives 0 and matches the wrong row or none.
                             int pkval = Convert.ToInt32(Class_References.PK_Value);
                             c.Connection = OLEConnection_ACCESS;
-                            c.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] SET [" + Class_References.SelectedColname + "] = ? where " + Class_References.PK_TBL + " = " + pkval + "";
+                            c.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] SET [" + Class_References.SelectedColname + "] = ? where [" + Class_References.PK_TBL + "] = " + pkval + "";
                             c.Parameters.AddWithValue("@newValue", Class_References.NewValue);
                             c.ExecuteNonQuery();
                         }
@@ -560,11 +568,12 @@ namespace TalroBex
                         if (!string.IsNullOrEmpty(Class_References.NewValue))
                         {
                             int pkval = Convert.ToInt32(Class_References.PK_Value);
-                            int integerValue = Convert.ToInt32(Class_References.NewValue);
+                            object typedValue = Convert.ChangeType(Class_References.NewValue, TBL_ACCESS.Columns[Class_References.SelectedColname].DataType, CultureInfo.InvariantCulture);
                             c.Connection = OLEConnection_ACCESS;
-                            // Both values have passed through int conversion, so only digits and a
-                            // sign reach the SQL text.
-                            c.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] SET [" + Class_References.SelectedColname + "] = " + integerValue + " where " + Class_References.PK_TBL + " = " + pkval + "";
+                            // The key has passed through int conversion, so only digits and a sign
+                            // reach the SQL text; the value is a parameter.
+                            c.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] SET [" + Class_References.SelectedColname + "] = ? where [" + Class_References.PK_TBL + "] = " + pkval + "";
+                            c.Parameters.AddWithValue("@newValue", typedValue);
                             c.ExecuteNonQuery();
                         }
                     }
@@ -591,9 +600,8 @@ namespace TalroBex
                 // update new row
                 try
                 {
-                    // Indexed by the column's display position, so after columns are reordered the
-                    // value goes into the wrong field or fails its type.
-                    newRow[Class_References.SelectedColindex] = Class_References.NewValue;
+                    // Indexed by the edited column's name, so reordered columns still get their own value.
+                    newRow[Class_References.SelectedColname] = Class_References.NewValue;
                 }
                 catch (Exception exu)
                 {
@@ -613,27 +621,39 @@ namespace TalroBex
             }
             catch
             {
-
+                // NewRecord is still set, so the status bar says the record is not updated yet
+                EvnAccess_TriggerAddrecordStatus();
             }
 
         }  // end of UpdateNewRow()
 
         /// <summary>
-        /// AcceptChanges marks every pending row Unchanged before Update, so this Update sends
-        /// nothing and only UpdateNewRow or direct SQL reach the file.
+        /// Once the grid has committed the row, rows already written by UpdateCell are accepted; a
+        /// new row not yet in the file stays added, so Update inserts it, and a failed insert is
+        /// reported.
         /// </summary>
         private void DataGrid1_RowEditEnding(object sender, DataGridRowEditEndingEventArgs e)
         {
-            // update access when new record added
-            TBL_ACCESS.AcceptChanges();
-            Adapter_ACCESS.Update(TBL_ACCESS);
+            // update access when new record added; the grid commits the row after this event
+            Dispatcher.BeginInvoke(new Action(() =>
+            {
+                foreach (DataRow row in TBL_ACCESS.Select(null, null, DataViewRowState.Unchanged | DataViewRowState.ModifiedCurrent | DataViewRowState.Deleted)) row.AcceptChanges();
+                try
+                {
+                    Adapter_ACCESS.Update(TBL_ACCESS);
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("The new record was not saved\n" + ex.Message, "Record Add Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
+            }));
             Class_References.NewRecord = false;
 
         }  // end of DataGrid1_RowEditEnding()
 
         /// <summary>
-        /// Returns the first primary-key column, or an empty string when none exists, so with a
-        /// composite key only its first column is used.
+        /// Returns the primary-key column, or an empty string when there is none or the key has
+        /// several columns, which the one-column WHERE clauses of this page can't address.
         /// </summary>
         private string GetPK(string table)
         {
@@ -642,7 +662,7 @@ namespace TalroBex
             {
                 // Primary_Keys restrictions are catalog, schema and table name.
                 var tbl = cn.GetOleDbSchemaTable(OleDbSchemaGuid.Primary_Keys, new object[] { null, null, table });
-                if (tbl.Rows.Count > 0)
+                if (tbl.Rows.Count == 1)
                 {
                     return tbl.Rows[0]["COLUMN_NAME"].ToString();
                 }
@@ -676,16 +696,19 @@ namespace TalroBex
         }
 
         /// <summary>
-        /// An empty PK_Value means the row was never saved, so it is dropped only from the grid.
-        /// Otherwise it is deleted in the database first and then removed from the view.
+        /// An empty PK_Value, or a row still only added (its key the placeholder), means the row was
+        /// never saved, so it is dropped only from the grid. Otherwise it is deleted in the database
+        /// first and then removed from the view.
         /// </summary>
         private void Remove_Record()
         {
-            if (string.IsNullOrEmpty(Class_References.PK_Value))
+            // nothing to remove while no record (or only the blank new-item row) is selected
+            if (!(DataGrid1.SelectedItem is DataRowView)) return;
+
+            if (string.IsNullOrEmpty(Class_References.PK_Value) || ((DataRowView)DataGrid1.SelectedItem).Row.RowState == DataRowState.Added)
             {
                 // record not updatated, remove manually
                 int index = DataGrid1.SelectedIndex;
-                // A SelectedIndex of -1 makes Items[-1] throw.
                 DataGrid1.SelectedItem = DataGrid1.Items[index];
                 DataRowView rowv1 = (DataRowView)DataGrid1.SelectedItem;
                 rowv1.Delete();
@@ -702,26 +725,34 @@ namespace TalroBex
             else
             {
                 // delete from access
+                try
+                {
+                    // the key goes in as a parameter of the key column's own type, text or number
+                    object ipk = Convert.ChangeType(Class_References.PK_Value, TBL_ACCESS.Columns[Class_References.PK_TBL].DataType);
 
-                int ipk = Convert.ToInt32(Class_References.PK_Value);
+                    OleDbCommand c = new OleDbCommand();
 
-                OleDbCommand c = new OleDbCommand();
+                    c.Connection = OLEConnection_ACCESS;
+                    c.CommandText = "DELETE FROM [" + Class_References.Selected_TBL + "] WHERE [" + Class_References.PK_TBL + "] = ?";
+                    c.Parameters.AddWithValue("@pkValue", ipk);
 
-                c.Connection = OLEConnection_ACCESS;
-                // Neither name is bracketed here, unlike in UpdateCell, so a table name containing
-                // spaces fails.
-                c.CommandText = "DELETE FROM " + Class_References.Selected_TBL + " WHERE " + Class_References.PK_TBL + " = " + ipk + "";
+                    c.ExecuteNonQuery();
 
-                c.ExecuteNonQuery();
+                    // remove from datagrid; a new record not saved yet stays added, so Update inserts it
+                    foreach (DataRow row in TBL_ACCESS.Select(null, null, DataViewRowState.Unchanged | DataViewRowState.ModifiedCurrent | DataViewRowState.Deleted)) row.AcceptChanges();
+                    Adapter_ACCESS.Update(TBL_ACCESS);
 
-                // remove from datagrid
-                TBL_ACCESS.AcceptChanges();
-                Adapter_ACCESS.Update(TBL_ACCESS);
-
-                int index = DataGrid1.SelectedIndex;
-                DataGrid1.SelectedItem = DataGrid1.Items[index];
-                DataRowView rowv2 = (DataRowView)DataGrid1.SelectedItem;
-                rowv2.Delete();
+                    int index = DataGrid1.SelectedIndex;
+                    DataGrid1.SelectedItem = DataGrid1.Items[index];
+                    DataRowView rowv2 = (DataRowView)DataGrid1.SelectedItem;
+                    rowv2.Delete();
+                    // the record is gone from the file, so its row leaves the table too
+                    rowv2.Row.AcceptChanges();
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Record could not be removed\n" + ex.Message, "Remove Error", MessageBoxButton.OK, MessageBoxImage.Error);
+                }
             }
         }  // end of Remove_Record()
 
@@ -744,8 +775,9 @@ namespace TalroBex
                 if (colname == Class_References.SelectedColname)
                 {
                     // col_index keeps its old value when no header matches, and is also used by
-                    // the add-record scroll.
-                    Class_References.col_index = col.DisplayIndex;
+                    // the add-record scroll. It indexes DataGrid1.Columns, whose order stays when
+                    // the user drags columns around.
+                    Class_References.col_index = DataGrid1.Columns.IndexOf(col);
                 }
             }
             // build datatable list
@@ -756,8 +788,15 @@ namespace TalroBex
                 Class_References.Found_ListCount = 0;
                 Class_References.Find_Total = 0;
 
+                // hits are found again in the grid by their key, so a table needs one to be searched
+                if (TBL_ACCESS.Columns.IndexOf(Class_References.PK_TBL) < 0)
+                {
+                    MessageBox.Show("This table has no single-column primary key, so found records can not be shown", "Search Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    return;
+                }
+
                 // get column type
-                Type t_Col = TBL_ACCESS.Rows[0][Class_References.SelectedColname].GetType();
+                Type t_Col = TBL_ACCESS.Columns[Class_References.SelectedColname].DataType;
 
                 // if column is numeric return rows found in search in list
                 DataRow[] drsubset;
@@ -771,7 +810,7 @@ namespace TalroBex
                     {
                         // TryParse only checks the input. The raw text is what goes into the
                         // filter, so " 5" and "+5" get through as typed.
-                        drsubset = TBL_ACCESS.Select(Class_References.SelectedColname + " = " + Class_References.Find_this);
+                        drsubset = TBL_ACCESS.Select("[" + Class_References.SelectedColname + "] = " + Class_References.Find_this);
                     }
 
                     else
@@ -782,9 +821,9 @@ namespace TalroBex
                 }
                 else
                 {
-                    // A quote in the search text ends the string literal and makes Select throw.
-                    // %, * and [ act as wildcards.
-                    drsubset = TBL_ACCESS.Select(Class_References.SelectedColname + " like '%" + Class_References.Find_this + "%'");
+                    // Quotes are doubled for the filter syntax, and the column is compared as text,
+                    // so number and date columns can be searched too. % and * act as wildcards.
+                    drsubset = TBL_ACCESS.Select("Convert([" + Class_References.SelectedColname + "], 'System.String') like '%" + Class_References.Find_this.Replace("'", "''") + "%'");
                 }
 
 
@@ -901,22 +940,23 @@ namespace TalroBex
         }  // end of Find_This()
 
         /// <summary>
-        /// Records the row to paste from. The grid index is read as a table index, which holds only
-        /// while the view is unsorted and unfiltered.
+        /// Records the row to paste from: the selected grid row's own record, so a sorted view
+        /// copies the row that is shown; null when no record is selected.
         /// </summary>
         private void Datagrid1_CM_CopyRecord(object sender, RoutedEventArgs e)
         {
             copyIntRow = DataGrid1.SelectedIndex;
-            sourceRow = TBL_ACCESS.Rows[copyIntRow];
+            sourceRow = (DataGrid1.SelectedItem as DataRowView)?.Row;
         }
 
         /// <summary>
-        /// Pastes into the last row made by an add; with no such row newRow is null and this
-        /// throws. Clone is shallow, so reference values are shared.
+        /// Pastes into the last row made by an add; before an add and a copy there is nothing to
+        /// paste. Clone is shallow, so reference values are shared.
         /// </summary>
         private void Datagrid1_CM_PasteRecord(object sender, RoutedEventArgs e)
         {
             DataRow dr = newRow;
+            if (dr == null || sourceRow == null) return;
 
 
             dr.ItemArray = sourceRow.ItemArray.Clone() as object[];
@@ -936,12 +976,13 @@ namespace TalroBex
         private void CopyCommand(object sender, ExecutedRoutedEventArgs e)
         {
             copyIntRow = DataGrid1.SelectedIndex;
-            sourceRow = TBL_ACCESS.Rows[copyIntRow];
+            sourceRow = (DataGrid1.SelectedItem as DataRowView)?.Row;
         }
 
         private void PasteCommand(object sender, ExecutedRoutedEventArgs e)
         {
             DataRow dr = newRow;
+            if (dr == null || sourceRow == null) return;
 
 
             dr.ItemArray = sourceRow.ItemArray.Clone() as object[];
@@ -972,13 +1013,16 @@ namespace TalroBex
         /// </summary>
         private void Datagrid1_CM_AddPasteRecord(object sender, RoutedEventArgs e)
         {
+            // a record must be selected to copy from
+            if (!(DataGrid1.SelectedItem is DataRowView)) return;
+
             // add record
             int newIndex = TBL_ACCESS.Rows.Count;
             Class_References.NewRecord = true;
 
             // grab source row values
             copyIntRow = DataGrid1.SelectedIndex;
-            sourceRow = TBL_ACCESS.Rows[copyIntRow];
+            sourceRow = ((DataRowView)DataGrid1.SelectedItem).Row;
 
             newRow = TBL_ACCESS.NewRow();
             // ItemArray is assigned before the key is changed, so at no point are there two rows
@@ -993,12 +1037,16 @@ namespace TalroBex
                 newRow[Class_References.PK_TBL] = -10000;
             }
 
-            // Unlike Add_New_Record, nothing here catches, so a constraint violation or a missing
-            // row container ends as an unhandled exception.
+            // Unlike Add_New_Record, nothing here catches, so a constraint violation ends as an
+            // unhandled exception.
             TBL_ACCESS.Rows.Add(newRow);
+            // where the row stands in the grid, which differs from the table once a header sorts it
+            newIndex = DataGrid1.Items.IndexOf(TBL_ACCESS.DefaultView.Cast<DataRowView>().First(v => v.Row == newRow));
             DataGrid1.SelectedIndex = newIndex;
 
             DataGrid1.ScrollIntoView(DataGrid1.Items[DataGrid1.SelectedIndex], DataGrid1.Columns[Class_References.col_index]);
+            // the layout pass realizes the scrolled-to row, so its container exists below
+            DataGrid1.UpdateLayout();
             var dataGridRow = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromItem(DataGrid1.Items[DataGrid1.SelectedIndex]);
             dataGridRow.MoveFocus(new System.Windows.Input.TraversalRequest(FocusNavigationDirection.Next));
 
@@ -1032,9 +1080,9 @@ namespace TalroBex
                // update access
               OleDbCommand c = new OleDbCommand();
               c.Connection = OLEConnection_ACCESS;
-              // Names are not bracketed; the column name comes from the header hovered last, so it
-              // is the target column.
-              c.CommandText = "update " + Class_References.Selected_TBL + " set " + Class_References.SelectedColname + " = " + Class_References.CopyCol_name;
+              // Names are bracketed for spaces; the column name comes from the header hovered last,
+              // so it is the target column.
+              c.CommandText = "update [" + Class_References.Selected_TBL + "] set [" + Class_References.SelectedColname + "] = [" + Class_References.CopyCol_name + "]";
               c.ExecuteNonQuery();
 
                 Class_References.Copy_Col = false;
@@ -1132,8 +1180,8 @@ namespace TalroBex
             {
 
                 DataRow row1 = Class_References.tbl_Duplicates.NewRow();
-                // "Ref" holds the primary-key value as text.
-                row1[0] = dr[Class_References.PK_TBL].ToString();
+                // "Ref" holds the primary-key value as text, blank for a table without one.
+                row1[0] = dTable.Columns.IndexOf(Class_References.PK_TBL) < 0 ? "" : dr[Class_References.PK_TBL].ToString();
                 row1[1] = dr[colName].ToString();
                 Class_References.tbl_Duplicates.Rows.Add(row1);
             }
@@ -1154,9 +1202,12 @@ namespace TalroBex
 
             int start;
             int end;
-            // A non-numeric or blank box throws FormatException here, with no catch.
-            start = Convert.ToInt32(txt_mnu_startNo.Text);
-            end = Convert.ToInt32(txt_mnu_stopNo.Text);
+            // both boxes must hold whole numbers
+            if (!int.TryParse(txt_mnu_startNo.Text, out start) || !int.TryParse(txt_mnu_stopNo.Text, out end))
+            {
+                MessageBox.Show("Enter whole numbers in the from and to boxes", "Missing Records", MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             Console.WriteLine(txt_mnu_stopNo.Text);
 
             for (int i = start; i < end; i++)

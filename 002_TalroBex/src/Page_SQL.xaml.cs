@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -244,10 +245,11 @@ namespace TalroBex
 
             //  grabs the column used as the primary key
             GetPK();
-            if(TBL_SQL.Rows.Count > 0 )
+            if(TBL_SQL.Rows.Count > 0 && Class_References.PK_TBL != null)
             {   
-                // The key type is taken from the value in the first row. On an empty table PK_Type
-                // stays null, and later code treats null like a numeric key.
+                // The key type is taken from the value in the first row. On an empty table, or one
+                // without a one-column key, PK_Type stays null, and later code treats null like a
+                // numeric key.
                 Type t =  TBL_SQL.Rows[0][Class_References.PK_TBL].GetType();            
                 Class_References.PK_Type = t.Name;
             }
@@ -288,7 +290,7 @@ namespace TalroBex
 
         private void Add_New_Record()
         {
-            // The count taken before the add is the index the new row gets in the grid.
+            // The count taken before the add is the index the new row gets in the table.
             int n = TBL_SQL.Rows.Count;
 
             try
@@ -313,9 +315,12 @@ namespace TalroBex
 
                 TBL_SQL.Rows.Add(newRow);
 
-                // Updating Datagrid
+                // Updating Datagrid; the grid index differs from the table's once a header sorts it
+                n = DataGrid1.Items.IndexOf(TBL_SQL.DefaultView.Cast<DataRowView>().First(v => v.Row == newRow));
                 DataGrid1.SelectedIndex = n;
                 DataGrid1.ScrollIntoView(DataGrid1.Items[DataGrid1.SelectedIndex], DataGrid1.Columns[Class_References.col_index]);
+                // the layout pass realizes the scrolled-to row, so its container exists below
+                DataGrid1.UpdateLayout();
 
                 DataGridRow row = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromItem(DataGrid1.Items[DataGrid1.SelectedIndex]);
                 row.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
@@ -344,6 +349,8 @@ namespace TalroBex
                     +strindexcols 
                     + "\nDuplicate must be removed before new record can be added"
                     , "Record Add Error", MessageBoxButton.OK, MessageBoxImage.Hand);
+                // the placeholder row leaves the grid again
+                if (newRow != null && newRow.RowState == DataRowState.Added) TBL_SQL.Rows.Remove(newRow);
             }
 
         }
@@ -390,8 +397,8 @@ namespace TalroBex
                     Class_References.SelectedColType = t.Name;
                     Console.WriteLine("Col Type: "+ Class_References.SelectedColType);
 
-                    //save the Index number
-                    if (((DataRowView)DataGrid1.Items[System.Convert.ToInt32(Class_References.SelectedRowint)])
+                    //save the Index number (a table without a one-column key has none, IndexOf gives -1)
+                    if (indexColNo >= 0 && ((DataRowView)DataGrid1.Items[System.Convert.ToInt32(Class_References.SelectedRowint)])
                     .Row.ItemArray[indexColNo] != null)
                     {
                         Class_References.PK_Value = ((DataRowView)DataGrid1.Items[System.Convert.ToInt32(Class_References.SelectedRowint)])
@@ -416,17 +423,20 @@ namespace TalroBex
                 {
                     TextBox editedTextBox = e.EditingElement as TextBox;
 
-                    // This assumes a text editing element. Other column kinds such as check boxes
-                    // give no TextBox.
-                    Class_References.NewValue = editedTextBox.Text;     
-                    
+                    // A text column gives a TextBox, a bit column a CheckBox.
+                    Class_References.NewValue = editedTextBox != null ? editedTextBox.Text : Convert.ToString(((CheckBox)e.EditingElement).IsChecked);
+                    // The edited cell's column and key, also when a header was hovered since or the
+                    // find window kept DataGrid1_CurrentCellChanged from following the cell.
+                    Class_References.SelectedColname = dgc_col.Header.ToString().Replace("__", "_");
+                    Class_References.SelectedColType = TBL_SQL.Columns[Class_References.SelectedColname].DataType.Name;
+                    if (TBL_SQL.Columns.IndexOf(Class_References.PK_TBL) >= 0) Class_References.PK_Value = ((DataRowView)e.Row.Item).Row[Class_References.PK_TBL].ToString();
                 }
 
             }
 
-            // While a new row is pending, edits go into the local row and the adapter instead of
-            // straight UPDATE statements against an existing key.
-            if (!Class_References.NewRecord)
+            // While a new row is pending, edits of that row go into the local row and the adapter;
+            // edits of any other row are straight UPDATE statements against its key.
+            if (!Class_References.NewRecord || (e.Row.Item as DataRowView)?.Row != newRow)
             {
                 UpdateCell();
             }
@@ -446,8 +456,8 @@ namespace TalroBex
                 SqlCommand sqlcmd = new SqlCommand();
 
                 // The branches differ only in how the key and the new value are converted. A
-                // non-string column value goes through Convert.ToInt32, so non-numeric text throws
-                // and is reported by the catch.
+                // non-string column value is converted to the column's own type (number, date,
+                // bit) as the grid shows it; text that does not fit is reported by the catch.
                 if (Class_References.PK_Type == "String")
                 {
                     if (Class_References.SelectedColType == "String")
@@ -462,7 +472,7 @@ namespace TalroBex
 
                                 sqlcmd.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] " +
                                 "SET [" + Class_References.SelectedColname + "] = @value" +
-                                " where " + Class_References.PK_TBL + " = @key";
+                                " where [" + Class_References.PK_TBL + "] = @key";
                                 sqlcmd.Parameters.AddWithValue("@value", Class_References.NewValue);
                                 sqlcmd.Parameters.AddWithValue("@key", xindx);
                                 sqlcmd.ExecuteNonQuery();                            
@@ -473,13 +483,13 @@ namespace TalroBex
                         if (!string.IsNullOrEmpty(Class_References.NewValue))   
                         {                            
                             string xindx = Convert.ToString(Class_References.PK_Value);
-                            int iNewsel = Convert.ToInt32(Class_References.NewValue);
+                            object iNewsel = Convert.ChangeType(Class_References.NewValue, TBL_SQL.Columns[Class_References.SelectedColname].DataType, CultureInfo.InvariantCulture);
 
                                 sqlcmd.Connection = Connection_SQL;
 
                                 sqlcmd.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] " +
                                 "SET [" + Class_References.SelectedColname + "] = @value" + 
-                                " where " + Class_References.PK_TBL + " = @key";
+                                " where [" + Class_References.PK_TBL + "] = @key";
                                 sqlcmd.Parameters.AddWithValue("@value", iNewsel);
                                 sqlcmd.Parameters.AddWithValue("@key", xindx);
                                 sqlcmd.ExecuteNonQuery();                         
@@ -499,7 +509,7 @@ namespace TalroBex
 
                             sqlcmd.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] " +
                             "SET [" + Class_References.SelectedColname + "] = @value" +
-                            " where " + Class_References.PK_TBL + " = @key";
+                            " where [" + Class_References.PK_TBL + "] = @key";
                             sqlcmd.Parameters.AddWithValue("@value", Class_References.NewValue);
                             sqlcmd.Parameters.AddWithValue("@key", xindx);
                             sqlcmd.ExecuteNonQuery();                            
@@ -510,13 +520,13 @@ namespace TalroBex
                             if (!string.IsNullOrEmpty(Class_References.NewValue)) 
                         {
                             int xindx = Convert.ToInt32(Class_References.PK_Value);
-                            int xvalue = Convert.ToInt32(Class_References.NewValue);
+                            object xvalue = Convert.ChangeType(Class_References.NewValue, TBL_SQL.Columns[Class_References.SelectedColname].DataType, CultureInfo.InvariantCulture);
 
                                 sqlcmd.Connection = Connection_SQL;
 
                                 sqlcmd.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] " +
                                 "SET [" + Class_References.SelectedColname + "] = @value" + 
-                                " where " + Class_References.PK_TBL + " = @key";
+                                " where [" + Class_References.PK_TBL + "] = @key";
                                 sqlcmd.Parameters.AddWithValue("@value", xvalue);
                                 sqlcmd.Parameters.AddWithValue("@key", xindx);
                                 sqlcmd.ExecuteNonQuery();                            
@@ -542,9 +552,9 @@ namespace TalroBex
             {
                 try
                 {
-                    // SelectedColindex is a DisplayIndex but is used here as a DataRow column
-                    // index. The two match only while the grid columns keep their generated order.
-                    newRow[Class_References.SelectedColindex] = Class_References.NewValue;
+                    // Indexed by the edited column's name, so reordered grid columns still get their
+                    // own value.
+                    newRow[Class_References.SelectedColname] = Class_References.NewValue;
 
                 }
                 catch (Exception x)
@@ -555,10 +565,11 @@ namespace TalroBex
 
             try
             {
-                // Update sends the added row as an INSERT built by Builder_SQL. NewRecord is
-                // cleared only if that succeeds, so a failed insert keeps later edits going to
-                // this row.
-                Adapter_SQL.Update(TBL_SQL);
+                // Update sends the added row as an INSERT built by Builder_SQL. Rows edited by
+                // UpdateCell are already saved and are left out, as sending them again would clash.
+                // NewRecord is cleared only if that succeeds, so a failed insert keeps later edits
+                // going to this row.
+                Adapter_SQL.Update(TBL_SQL.Select(null, null, DataViewRowState.Added));
                 Class_References.NewRecord = false;
 
                 Class_References.RecordCount = TBL_SQL.Rows.Count;
@@ -615,14 +626,14 @@ namespace TalroBex
             Adapter_SQL.FillSchema(SchemaTable, SchemaType.Source);
 
 
-            // With a composite key the loop keeps overwriting PK_TBL, so the last key column in
-            // table order wins.
+            // Only a one-column key is taken: the WHERE clauses of this page name one key column,
+            // so with a composite key they would hit every row sharing that column's value.
             foreach (DataColumn col in SchemaTable.Columns)
             {
                 string ColumnName = col.ColumnName;
                 bool colIsPK = SchemaTable.PrimaryKey.Contains(col);
 
-                if (colIsPK)
+                if (colIsPK && SchemaTable.PrimaryKey.Length == 1)
                 {
                     Class_References.PK_TBL = ColumnName;
                 }
@@ -702,11 +713,11 @@ namespace TalroBex
             {
                 //get header column without double underscore
                 String colName = column.Header.ToString().Replace("__", "_");
-                // col_index is stored as a DisplayIndex and used as an index into
-                // DataGrid1.Columns below.
+                // col_index is an index into DataGrid1.Columns below, whose order stays when the
+                // user drags columns around.
                 if (colName == Class_References.SelectedColname)
                 {
-                    Class_References.col_index = column.DisplayIndex;
+                    Class_References.col_index = DataGrid1.Columns.IndexOf(column);
                 }
             }  // ---------- column code finished -------------
 
@@ -717,8 +728,16 @@ namespace TalroBex
                 Class_References.Found_ListCount = 0;
                 Class_References.Find_Total = 0;
 
+                // hits are found again in the grid by their key, so a table needs one to be searched
+                if (TBL_SQL.Columns.IndexOf(Class_References.PK_TBL) < 0)
+                {
+                    MessageBox.Show("This table has no single-column primary key, so found records can not be shown",
+                            "Search Error", MessageBoxButton.OK, MessageBoxImage.Warning);
+                    return;
+                }
+
                 // set search result to check value type
-                Type ityp = TBL_SQL.Rows[0][Class_References.SelectedColname].GetType();
+                Type ityp = TBL_SQL.Columns[Class_References.SelectedColname].DataType;
                 DataRow[] xFind;
 
                 if (ityp == typeof(int))
@@ -730,7 +749,7 @@ namespace TalroBex
                     {
                         // An int column is matched exactly, and the value was checked to be
                         // numeric just above.
-                        xFind = TBL_SQL.Select(Class_References.SelectedColname + " = " + Class_References.Find_this);
+                        xFind = TBL_SQL.Select("[" + Class_References.SelectedColname + "] = " + Class_References.Find_this);
                          }
                     else
                     {
@@ -744,8 +763,9 @@ namespace TalroBex
                 else
                 {
                     // Quotes are doubled for the DataTable filter syntax, and a null search text
-                    // becomes an empty pattern that matches every non-null value.
-                    xFind = TBL_SQL.Select(Class_References.SelectedColname + " like '%" + (Class_References.Find_this ?? "").Replace("'", "''") + "%'");
+                    // becomes an empty pattern that matches every non-null value. The column is
+                    // compared as text, so date, decimal and long columns can be searched too.
+                    xFind = TBL_SQL.Select("Convert([" + Class_References.SelectedColname + "], 'System.String') like '%" + (Class_References.Find_this ?? "").Replace("'", "''") + "%'");
                 }
 
                 if (xFind.Length > 0)
@@ -853,9 +873,13 @@ namespace TalroBex
         }
         private void Remove_Record()
         {
-            // An empty PK_Value means no key has been read for the current cell. The row is then
+            // nothing to remove while no record is selected
+            if (!(DataGrid1.SelectedItem is DataRowView)) return;
+
+            // An empty PK_Value means no key has been read for the current cell, and a row still
+            // only added is not in the database yet (its key is the placeholder). The row is then
             // only removed from the local table, and the database is not touched.
-            if (string.IsNullOrEmpty(Class_References.PK_Value))
+            if (string.IsNullOrEmpty(Class_References.PK_Value) || ((DataRowView)DataGrid1.SelectedItem).Row.RowState == DataRowState.Added)
             {
                 int ronum0 = DataGrid1.SelectedIndex;
                 DataGrid1.SelectedItem = DataGrid1.Items[ronum0];
@@ -874,36 +898,46 @@ namespace TalroBex
             }
             else
             {
-                // The key is converted to int, so this path expects a numeric key.
-                int pkKeyDel = Convert.ToInt32(Class_References.PK_Value); //not to be trusted for dups
+                try
+                {
+                    // The key is a parameter of the key column's own type, text or number.
+                    object pkKeyDel = Convert.ChangeType(Class_References.PK_Value, TBL_SQL.Columns[Class_References.PK_TBL].DataType); //not to be trusted for dups
 
-                //delete from sql directly
-                SqlCommand cmd = new SqlCommand();
+                    //delete from sql directly
+                    SqlCommand cmd = new SqlCommand();
 
-                cmd.Connection = Connection_SQL;
-                cmd.CommandText = "DELETE FROM " + Class_References.Selected_TBL
-                + " WHERE " + Class_References.PK_TBL + " = " + pkKeyDel;
-                cmd.ExecuteNonQuery();
+                    cmd.Connection = Connection_SQL;
+                    cmd.CommandText = "DELETE FROM [" + Class_References.Selected_TBL
+                    + "] WHERE [" + Class_References.PK_TBL + "] = @key";
+                    cmd.Parameters.AddWithValue("@key", pkKeyDel);
+                    cmd.ExecuteNonQuery();
 
-                //delete in view
-                TBL_SQL.AcceptChanges();
-                Adapter_SQL.Update(TBL_SQL);
+                    //delete in view; rows already saved are accepted, while a new or copied row not
+                    //saved yet stays added, so Update inserts it
+                    foreach (DataRow row in TBL_SQL.Select(null, null, DataViewRowState.Unchanged | DataViewRowState.ModifiedCurrent | DataViewRowState.Deleted)) row.AcceptChanges();
+                    Adapter_SQL.Update(TBL_SQL);
 
-                int ronum = DataGrid1.SelectedIndex;
-                DataGrid1.SelectedItem = DataGrid1.Items[ronum];
-                DataRowView r = (DataRowView)DataGrid1.SelectedItem;
+                    int ronum = DataGrid1.SelectedIndex;
+                    DataGrid1.SelectedItem = DataGrid1.Items[ronum];
+                    DataRowView r = (DataRowView)DataGrid1.SelectedItem;
 
-                // Delete followed by AcceptChanges removes the row from TBL_SQL outright, so the
-                // following Update issues no second DELETE.
-                r.Delete();
+                    // Delete followed by AcceptChanges removes the row from TBL_SQL outright, so the
+                    // following Update issues no second DELETE.
+                    r.Delete();
 
-                //update sql
-                TBL_SQL.AcceptChanges();
-                Adapter_SQL.Update(TBL_SQL);
+                    //update sql; the Update above has sent any new row, so only this deletion is left
+                    TBL_SQL.AcceptChanges();
+                    Adapter_SQL.Update(TBL_SQL);
 
-                //update rowcount
-                Class_References.RecordCount = TBL_SQL.Rows.Count;
-                EvnSQL_TriggerAddrecordStatus.Invoke();
+                    //update rowcount
+                    Class_References.RecordCount = TBL_SQL.Rows.Count;
+                    EvnSQL_TriggerAddrecordStatus.Invoke();
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Record could not be removed\n" + ex.Message,
+                        "Remove Error", MessageBoxButton.OK, MessageBoxImage.Hand);
+                }
             }
         }
         #endregion
@@ -930,24 +964,26 @@ namespace TalroBex
         {
             int n0 = DataGrid1.SelectedIndex;
             // Only a reference to the row is kept, so later edits to the source row show up in
-            // what gets pasted.
-            sourceRow = TBL_SQL.Rows[n0];
+            // what gets pasted. It is the selected grid row's own record, so a sorted view copies
+            // the row that is shown.
+            sourceRow = (DataGrid1.SelectedItem as DataRowView)?.Row;
         }
 
         private void Datagrid1_CM_PasteRecord(object sender, RoutedEventArgs e)
         {
             int n = DataGrid1.SelectedIndex;
-            //get selected row to paste data into
-            DataRow RR0 = TBL_SQL.Rows[n];
-            // The row's values are replaced in memory only. Nothing is saved until the adapter
-            // next updates.
+            //get selected row to paste data into; nothing to paste before a copy
+            DataRow RR0 = (DataGrid1.SelectedItem as DataRowView)?.Row;
+            if (RR0 == null || sourceRow == null) return;
+            // The row's values are replaced in memory only. A new row pasted into is saved when the
+            // adapter next updates; an existing row gets only the cells edited afterwards.
             RR0.ItemArray = sourceRow.ItemArray.Clone() as object[];
         }
 
         private void CopyCommand(object sender, ExecutedRoutedEventArgs e)
         {
             int n0 = DataGrid1.SelectedIndex;
-            sourceRow = TBL_SQL.Rows[n0];
+            sourceRow = (DataGrid1.SelectedItem as DataRowView)?.Row;
             Console.WriteLine("copy");
         }
 
@@ -955,7 +991,8 @@ namespace TalroBex
         {
             int n = DataGrid1.SelectedIndex;
             //get selected row to paste data into
-            DataRow RR0 = TBL_SQL.Rows[n];
+            DataRow RR0 = (DataGrid1.SelectedItem as DataRowView)?.Row;
+            if (RR0 == null || sourceRow == null) return;
             RR0.ItemArray = sourceRow.ItemArray.Clone() as object[];
             Console.WriteLine("paste");
         }
@@ -984,11 +1021,14 @@ namespace TalroBex
 
         private void Datagrid1_CM_AddPasteRecord(object sender, RoutedEventArgs e)
         {
+            // a record must be selected to copy from
+            if (!(DataGrid1.SelectedItem is DataRowView)) return;
+
             int xrow = TBL_SQL.Rows.Count;
             Class_References.NewRecord = true;
 
             copyIntRow = DataGrid1.SelectedIndex;
-            sourceRow = TBL_SQL.Rows[copyIntRow];
+            sourceRow = ((DataRowView)DataGrid1.SelectedItem).Row;
 
             newRow = TBL_SQL.NewRow();
             // The whole record is copied, then the key is replaced by the placeholder so it cannot
@@ -1006,9 +1046,12 @@ namespace TalroBex
 
             TBL_SQL.Rows.Add(newRow);
 
-            // Updating Datagrid
+            // Updating Datagrid; the grid index differs from the table's once a header sorts it
+            xrow = DataGrid1.Items.IndexOf(TBL_SQL.DefaultView.Cast<DataRowView>().First(v => v.Row == newRow));
             DataGrid1.SelectedIndex = xrow;
             DataGrid1.ScrollIntoView(DataGrid1.Items[DataGrid1.SelectedIndex], DataGrid1.Columns[Class_References.col_index]);
+            // the layout pass realizes the scrolled-to row, so its container exists below
+            DataGrid1.UpdateLayout();
 
             DataGridRow row = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromItem(DataGrid1.Items[DataGrid1.SelectedIndex]);
             row.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
@@ -1040,8 +1083,8 @@ namespace TalroBex
 
                 sqlcmd.Connection = Connection_SQL;
 
-                sqlcmd.CommandText = "update " + Class_References.Selected_TBL
-                + " set " + Class_References.SelectedColname + " = " + Class_References.CopyCol_name;
+                sqlcmd.CommandText = "update [" + Class_References.Selected_TBL
+                + "] set [" + Class_References.SelectedColname + "] = [" + Class_References.CopyCol_name + "]";
                     sqlcmd.ExecuteNonQuery();
 
                 Class_References.Copy_Col = false;
@@ -1156,8 +1199,9 @@ namespace TalroBex
             foreach (DataRow dRow in duplicateList2)
             {
                 DataRow newRow = Class_References.tbl_Duplicates.NewRow();
-                // The Ref column shows the row's key, so every duplicate can be found in the grid.
-                newRow[0] = dRow[Class_References.PK_TBL].ToString();
+                // The Ref column shows the row's key, so every duplicate can be found in the grid;
+                // it is blank for a table without one.
+                newRow[0] = dTable.Columns.IndexOf(Class_References.PK_TBL) < 0 ? "" : dRow[Class_References.PK_TBL].ToString();
                 newRow[1] = dRow[colName].ToString();
                 Class_References.tbl_Duplicates.Rows.Add(newRow);
             }
@@ -1178,10 +1222,15 @@ namespace TalroBex
 
             ArrayList missingList = new ArrayList();
 
-            // Convert.ToInt32 throws on empty or non-numeric text in the menu boxes, and no
-            // handler is present to catch it.
-            int istartNo = Convert.ToInt32(txt_mnu_startNo.Text);
-            int istopNo = Convert.ToInt32(txt_mnu_stopNo.Text);
+            // both menu boxes must hold whole numbers
+            int istartNo;
+            int istopNo;
+            if (!int.TryParse(txt_mnu_startNo.Text, out istartNo) || !int.TryParse(txt_mnu_stopNo.Text, out istopNo))
+            {
+                MessageBox.Show("Enter whole numbers in the from and to boxes", "Missing Records",
+                    MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
 
             Console.WriteLine(txt_mnu_stopNo.Text);
 

@@ -184,6 +184,8 @@ namespace TalroBex
             
             //This opens the access database.
             ConnectionAccess.Open();
+            try
+            {
             //The values are passed to the queries as parameters.
                 string Value_Replace = Class_References.Value_Replace;
                 // A search value other than the literal text "System.Int32" is wrapped for LIKE,
@@ -209,8 +211,8 @@ namespace TalroBex
 
                            
 
-                    // Convert.ToInt32 throws FormatException on non-numeric start or stop lines
-                    // before the connection is closed.
+                    // Convert.ToInt32 throws FormatException on non-numeric start or stop lines;
+                    // the finally below still closes the connection.
                     var start = Convert.ToInt32(Class_References.Ref_start);
                     var stop = Convert.ToInt32(Class_References.Ref_stop);
 
@@ -283,9 +285,12 @@ namespace TalroBex
 
 
                 }
-
-            //This closes the access database.
+            }
+            finally
+            {
+            //This closes the access database, also after a failed line or name.
             ConnectionAccess.Close();
+            }
         }
 
         //Looks the table up in the database schema and returns its name in brackets.
