@@ -1213,8 +1213,8 @@ namespace TalroBex
             for (int i = start; i < end; i++)
             {
                 // Rebuilds the row list for each number, so the cost is range size times row
-                // count. Convert.ToInt32 throws on a DBNull or non-numeric key.
-                bool isInList = TBL_ACCESS.Select().ToList().Exists(row => Convert.ToInt32(row[Class_References.PK_TBL]) == i);
+                // count. A blank or non-numeric key matches no number.
+                bool isInList = TBL_ACCESS.Select().ToList().Exists(row => int.TryParse(Convert.ToString(row[Class_References.PK_TBL]), out int key) && key == i);
                 if (isInList == false)
                 {
                     missingNumbers.Add(i);

@@ -1239,10 +1239,9 @@ namespace TalroBex
             // count.
             for (int i = istartNo; i < istopNo; i++)
             {
-                // Every key value must convert to an int. A string key that is not numeric throws
-                // here.
+                // Key values are read as ints; a blank or non-numeric string key matches no number.
                 bool exists = TBL_SQL.Select().ToList()
-                .Exists(row => Convert.ToInt32(row[Class_References.PK_TBL]) == i);
+                .Exists(row => int.TryParse(Convert.ToString(row[Class_References.PK_TBL]), out int key) && key == i);
                 if (!exists)
                 {
                     missingList.Add(i);
