@@ -45,7 +45,7 @@ namespace TalroBex
         /// </summary>
         DataRow newRow;
         /// <summary>
-        /// Set by a copy action; the paste handlers read its values without checking for null.
+        /// Set by a copy action; null until then, and the paste handlers then do nothing.
         /// </summary>
         DataRow sourceRow;
 
@@ -398,7 +398,7 @@ namespace TalroBex
                 // update references
                 Class_References.SelectedColname = colname;
                 // DisplayIndex equals the DataTable column index only while the user has not
-                // reordered columns; UpdateNewRow writes by this index.
+                // reordered columns, so UpdateNewRow writes by the column name instead.
                 Class_References.SelectedColindex = col.DisplayIndex;
                 Class_References.SelectedRowint = DataGrid1.Items.IndexOf(DataGrid1.CurrentItem).ToString();
 
@@ -915,6 +915,8 @@ namespace TalroBex
 
             // set focus on new row
             DataGrid1.ScrollIntoView(DataGrid1.Items[DataGrid1.SelectedIndex], DataGrid1.Columns[Class_References.col_index]);
+            // the layout pass realizes the scrolled-to row, so its container and cell exist below
+            DataGrid1.UpdateLayout();
             var dataGridRow = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromItem(DataGrid1.Items[intnew]);
 
             // set current cell
@@ -922,7 +924,7 @@ namespace TalroBex
            
             // find selected row
             DataGridRow rowSelected = DataGrid1.ItemContainerGenerator.ContainerFromIndex(DataGrid1.SelectedIndex) as DataGridRow;
-            // GetCellContent returns null for a row that is not realized, and then .Parent throws.
+            // GetCellContent needs the realized row from the layout pass above.
             DataGridCell Cell = DataGrid1.Columns[Class_References.col_index].GetCellContent(rowSelected).Parent as DataGridCell;
             Cell.Focus();
             

@@ -844,6 +844,8 @@ namespace TalroBex
 
             DataGrid1.SelectedItem = DataGrid1.Items[dgIndex];
             DataGrid1.ScrollIntoView(DataGrid1.Items[DataGrid1.SelectedIndex], DataGrid1.Columns[Class_References.col_index]);
+            // the layout pass realizes the scrolled-to row, so its container and cell exist below
+            DataGrid1.UpdateLayout();
 
             //------go to cell click-------
             DataGrid1.CurrentCell = new DataGridCellInfo(DataGrid1.Items[dgIndex] // select row
