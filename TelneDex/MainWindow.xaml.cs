@@ -93,8 +93,7 @@ namespace TelneDex
                     chk_ACCESS.IsChecked = true;
                     stack_Access.Visibility = Visibility.Visible;
                     stack_SQL.Visibility = Visibility.Hidden;
-                    MenuItem menu_Find = (MenuItem)this.FindName("mnuDeviceName");
-                    menu_Find.IsEnabled = false;
+                    mnuDeviceName.IsEnabled = false;
                 }
                 else if(check_DBtype == "SQL")
                 {
@@ -103,16 +102,14 @@ namespace TelneDex
                     chk_SQL.IsChecked = true;
                     stack_Access.Visibility = Visibility.Hidden;
                     stack_SQL.Visibility = Visibility.Visible;
-                    MenuItem menu_Find = (MenuItem)this.FindName("mnuDeviceName");
-                    menu_Find.IsEnabled = false;
+                    mnuDeviceName.IsEnabled = false;
                 }
                 else
                 {
                     chk_Range.IsChecked = true;
                     Border_SW3.Visibility = Visibility.Hidden;
                     Border_Range.Visibility = Visibility.Visible;
-                    MenuItem menu_Find = (MenuItem)this.FindName("mnuDeviceName");
-                    menu_Find.IsEnabled = true;
+                    mnuDeviceName.IsEnabled = true;
                 }
             }
             #endregion
@@ -226,9 +223,9 @@ namespace TelneDex
 
                 Style buttons = System.Windows.Application.Current.FindResource("ButtonStyler") as Style;   // Returns style provided it is available
                 // Create instance of the DataGridTemplate
-                DataGridTemplateColumn btncolumnforperson = new DataGridTemplateColumn();
+                DataGridTemplateColumn btncolumnforping = new DataGridTemplateColumn();
                 // Create the Header
-                btncolumnforperson.Header = "Ping";
+                btncolumnforping.Header = "Ping";
                 // Create Factory class to generate DataGrid Button
                 FrameworkElementFactory button = new FrameworkElementFactory(typeof(Button));
                 // Define the properties of the button contained in the cell
@@ -242,10 +239,10 @@ namespace TelneDex
                 DataTemplate dgtTemplate = new DataTemplate();
                 dgtTemplate.VisualTree = button;
                 // Make template the cell template
-                btncolumnforperson.CellTemplate = dgtTemplate;
-                btncolumnforperson.Width = 60;
+                btncolumnforping.CellTemplate = dgtTemplate;
+                btncolumnforping.Width = 60;
                 // Add column to DataGrid
-                DataGrid1.Columns.Add(btncolumnforperson);
+                DataGrid1.Columns.Add(btncolumnforping);
 
                 OLEConnection_SW3Bio_Access.Close();
             }
@@ -297,9 +294,9 @@ namespace TelneDex
 
                 Style buttons = System.Windows.Application.Current.FindResource("ButtonStyler") as Style;   // Returns style provided it is available
                 // Create instance of the DataGridTemplate
-                DataGridTemplateColumn btncolumnforperson = new DataGridTemplateColumn();
+                DataGridTemplateColumn btncolumnforping = new DataGridTemplateColumn();
                 // Create the Header
-                btncolumnforperson.Header = "Ping";
+                btncolumnforping.Header = "Ping";
                 // Create Factory class to generate DataGrid Button
                 FrameworkElementFactory button = new FrameworkElementFactory(typeof(Button));
                 // Define the properties of the button contained in the cell
@@ -313,10 +310,10 @@ namespace TelneDex
                 DataTemplate dgtTemplate = new DataTemplate();
                 dgtTemplate.VisualTree = button;
                 // Make template the cell template
-                btncolumnforperson.CellTemplate = dgtTemplate;
-                btncolumnforperson.Width = 60;
+                btncolumnforping.CellTemplate = dgtTemplate;
+                btncolumnforping.Width = 60;
                 // Add column to DataGrid
-                DataGrid1.Columns.Add(btncolumnforperson);
+                DataGrid1.Columns.Add(btncolumnforping);
 
                 ConnectionSQL_SW3Bio.Close();
                 Cursor = Cursors.Arrow;
@@ -365,9 +362,9 @@ namespace TelneDex
 
                 Style buttons = System.Windows.Application.Current.FindResource("ButtonStyler") as Style;   // Returns style provided it is available
                 // Create instance of the DataGridTemplate
-                DataGridTemplateColumn btncolumnforperson = new DataGridTemplateColumn();
+                DataGridTemplateColumn btncolumnforping = new DataGridTemplateColumn();
                 // Create the Header
-                btncolumnforperson.Header = "Ping";
+                btncolumnforping.Header = "Ping";
                 // Create Factory class to generate DataGrid Button
                 FrameworkElementFactory button = new FrameworkElementFactory(typeof(Button));
                 // Define the properties of the button contained in the cell
@@ -381,10 +378,10 @@ namespace TelneDex
                 DataTemplate dgtTemplate = new DataTemplate();
                 dgtTemplate.VisualTree = button;
                 // Make template the cell template
-                btncolumnforperson.CellTemplate = dgtTemplate;
-                btncolumnforperson.Width = 60;
+                btncolumnforping.CellTemplate = dgtTemplate;
+                btncolumnforping.Width = 60;
                 // Add column to DataGrid
-                DataGrid1.Columns.Add(btncolumnforperson);
+                DataGrid1.Columns.Add(btncolumnforping);
 
                 OLEConnection_SW3CR_Access.Close();
             }
@@ -437,9 +434,9 @@ namespace TelneDex
 
                 Style buttons = System.Windows.Application.Current.FindResource("ButtonStyler") as Style;   // Returns style provided it is available
                 // Create instance of the DataGridTemplate
-                DataGridTemplateColumn btncolumnforperson = new DataGridTemplateColumn();
+                DataGridTemplateColumn btncolumnforping = new DataGridTemplateColumn();
                 // Create the Header
-                btncolumnforperson.Header = "Ping";
+                btncolumnforping.Header = "Ping";
                 // Create Factory class to generate DataGrid Button
                 FrameworkElementFactory button = new FrameworkElementFactory(typeof(Button));
                 // Define the properties of the button contained in the cell
@@ -453,10 +450,10 @@ namespace TelneDex
                 DataTemplate dgtTemplate = new DataTemplate();
                 dgtTemplate.VisualTree = button;
                 // Make template the cell template
-                btncolumnforperson.CellTemplate = dgtTemplate;
-                btncolumnforperson.Width = 60;
+                btncolumnforping.CellTemplate = dgtTemplate;
+                btncolumnforping.Width = 60;
                 // Add column to DataGrid
-                DataGrid1.Columns.Add(btncolumnforperson);
+                DataGrid1.Columns.Add(btncolumnforping);
 
                 ConnectionSQL_SW3CR.Close();
 
@@ -525,9 +522,9 @@ namespace TelneDex
 
                 Style buttons = System.Windows.Application.Current.FindResource("ButtonStyler") as Style;   // Returns style provided it is available
                 // Create instance of the DataGridTemplate
-                DataGridTemplateColumn btncolumnforperson = new DataGridTemplateColumn();
+                DataGridTemplateColumn btncolumnforping = new DataGridTemplateColumn();
                 // Create the Header
-                btncolumnforperson.Header = "Ping";
+                btncolumnforping.Header = "Ping";
                 // Create Factory class to generate DataGrid Button
                 FrameworkElementFactory button = new FrameworkElementFactory(typeof(Button));
                 // Define the properties of the button contained in the cell
@@ -541,10 +538,10 @@ namespace TelneDex
                 DataTemplate dgtTemplate = new DataTemplate();
                 dgtTemplate.VisualTree = button;
                 // Make template the cell template
-                btncolumnforperson.CellTemplate = dgtTemplate;
-                btncolumnforperson.Width = 60;
+                btncolumnforping.CellTemplate = dgtTemplate;
+                btncolumnforping.Width = 60;
                 // Add column to DataGrid
-                DataGrid1.Columns.Add(btncolumnforperson);
+                DataGrid1.Columns.Add(btncolumnforping);
 
 
                 OLEConnection_SW3CR_Access.Close();
@@ -647,7 +644,6 @@ namespace TelneDex
             }
 
             DataGrid1.ScrollIntoView(DataGrid1.Items[DataGrid1.SelectedIndex]);
-            DataGridRow dataGridRow = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromItem(DataGrid1.Items[selectedIndex]);
         }
 
         public string GetMacByIPx(string ipAddress)
@@ -854,7 +850,7 @@ namespace TelneDex
                 }
 
                 string newVersion;
-                Version newVersionSTR;
+                Version newVersionNo;
 
                 Version oldVersion;
                 string version_string;
@@ -863,18 +859,18 @@ namespace TelneDex
                
 
                 newVersion = string.Join(".", getversion[0], getversion[1], getversion[2], getversion[3]);               
-                newVersionSTR = new Version(newVersion);
+                newVersionNo = new Version(newVersion);
 
                 version_string = AssemblyVersion;
                 oldVersionArr = version_string.Split('.');
                 result1 = string.Join(".", oldVersionArr[0], oldVersionArr[1], oldVersionArr[2], oldVersionArr[3]);
                 oldVersion = new Version(result1);
 
-                if (newVersionSTR > oldVersion)
+                if (newVersionNo > oldVersion)
                 {
                  
-                    MyDialog MessageBox = new MyDialog();
-                    MessageBox.Show();
+                    MyDialog MD_Download = new MyDialog();
+                    MD_Download.Show();
                 }
             }
             catch (Exception ex)
@@ -969,7 +965,7 @@ namespace TelneDex
             try
             {
                 
-                HostName = System.Net.Dns.GetHostEntry(Class_References.Load_IP.ToString()).HostName;               
+                HostName = System.Net.Dns.GetHostEntry(Class_References.Load_IP).HostName;               
                 if (HostName != null)
                 {
                     row[0] = HostName;
@@ -1007,8 +1003,7 @@ namespace TelneDex
                 stack_SQL.Visibility = Visibility.Hidden;
                 chk_SQL.IsChecked = false;
                 chk_Range.IsChecked = false;
-                MenuItem menu_Find = (MenuItem)this.FindName("mnuDeviceName");
-                menu_Find.IsEnabled = false;
+                mnuDeviceName.IsEnabled = false;
             }
         }
         private void chk_SQL_Click(object sender, RoutedEventArgs e)
@@ -1028,8 +1023,7 @@ namespace TelneDex
                 txt_Instance.Text = Class_References.SQL_InstanceName;
                 chk_ACCESS.IsChecked = false;
                 chk_Range.IsChecked = false;
-                MenuItem menu_Find = (MenuItem)this.FindName("mnuDeviceName");
-                menu_Find.IsEnabled = false;
+                mnuDeviceName.IsEnabled = false;
             }
         }
         private void chk_RANGE_Click(object sender, RoutedEventArgs e)
@@ -1047,8 +1041,7 @@ namespace TelneDex
                 stack_SQL.Visibility = Visibility.Hidden;
                 chk_SQL.IsChecked = false;
                 chk_ACCESS.IsChecked = false;
-                MenuItem menu_Find = (MenuItem)this.FindName("mnuDeviceName");
-                menu_Find.IsEnabled = true;
+                mnuDeviceName.IsEnabled = true;
             }
         }
         #endregion
