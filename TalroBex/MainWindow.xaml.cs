@@ -129,8 +129,8 @@ namespace TalroBex
             }
             else
             {
-                string wtf = Convert.ToString(Reg_Get.GetValue("DBtype"));
-                if (wtf == "Access")
+                string check_DBtype = Convert.ToString(Reg_Get.GetValue("DBtype"));
+                if (check_DBtype == "Access")
                 {
                     Class_References.DBType = "Access";
                     chk_ACCESS.IsChecked = true;
@@ -151,7 +151,7 @@ namespace TalroBex
                         }
                     }
                 }
-                else if (wtf == "SQL")
+                else if (check_DBtype == "SQL")
                 {
                     if (Reg_Get.GetValue("SQL_InstanceName") == null)
                     {
@@ -159,9 +159,9 @@ namespace TalroBex
                     }
                     else
                     {
-                        var winname = Reg_Get.GetValue("SQL_InstanceName").ToString();
-                        Class_References.SQL_InstanceName = winname;
-                        txt_InstanceName.Text = winname;
+                        var instancename = Reg_Get.GetValue("SQL_InstanceName").ToString();
+                        Class_References.SQL_InstanceName = instancename;
+                        txt_InstanceName.Text = instancename;
                     }
 
                     if (Reg_Get.GetValue("SQL_Password") == null)
@@ -171,12 +171,12 @@ namespace TalroBex
                     }
                     else
                     {
-                        var tst = Reg_Get.GetValue("SQL_Password").ToString();
+                        var password = Reg_Get.GetValue("SQL_Password").ToString();
                         // Kept encrypted for this Windows user; a value saved in plain text before is read as it is.
-                        try { tst = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(tst), null, DataProtectionScope.CurrentUser)); }
+                        try { password = Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(password), null, DataProtectionScope.CurrentUser)); }
                         catch (Exception) { }
-                        Class_References.SQL_Password = tst;
-                        txt_PW.Password = tst;
+                        Class_References.SQL_Password = password;
+                        txt_PW.Password = password;
                     }
 
                     if (Reg_Get.GetValue("SQL_Username") == null)
@@ -186,9 +186,9 @@ namespace TalroBex
                     }
                     else
                     {
-                        var tst = Reg_Get.GetValue("SQL_Username").ToString();
-                        Class_References.SQL_Username = tst;
-                        txt_LoginName.Text = tst;
+                        var username = Reg_Get.GetValue("SQL_Username").ToString();
+                        Class_References.SQL_Username = username;
+                        txt_LoginName.Text = username;
                     }
                     Class_References.DBType = "SQL";
                     chk_SQL.IsChecked = true;
@@ -580,7 +580,7 @@ namespace TalroBex
             foreach (var win in all_window)
             {
                 Window opentWin = win as Window;
-                if (opentWin.Name.ToString() == "DBEditHelp")
+                if (opentWin.Name == "DBEditHelp")
                 {
                     running = true;
                     opentWin.WindowState = WindowState.Normal;
