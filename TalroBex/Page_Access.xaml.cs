@@ -105,8 +105,8 @@ namespace TalroBex
 
             ListBox_Tables.Items.Clear();
 
-            // load the access ext_access table  
-            DataTable ext_access;
+            // load the access table list
+            DataTable tables;
             using (var connection = factory.CreateConnection())
             {
                 connection.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + Class_References.Access_DB_Selected;
@@ -115,7 +115,7 @@ namespace TalroBex
                 var restrictions = new string[4];
                 restrictions[3] = "Table";
                 connection.Open();
-                ext_access = connection.GetSchema("Tables", restrictions);
+                tables = connection.GetSchema("Tables", restrictions);
                 connection.Close();
             }
 
@@ -123,7 +123,7 @@ namespace TalroBex
             Class_References.List_TBL = new List<string>();
 
             // load the list box
-            foreach (DataRow row in ext_access.Rows)
+            foreach (DataRow row in tables.Rows)
             {
             
                     // Column 2 of the Tables schema is TABLE_NAME.
@@ -133,7 +133,7 @@ namespace TalroBex
                     Class_References.List_TBL.Add(row[2].ToString());
             }
             
-            // open connection to wd ext_access 
+            // open connection to the database
             open_Connection();
 
         } // end of Load_Tables()
@@ -239,7 +239,7 @@ namespace TalroBex
 
                   // get columns of selected table
 
-                    // clear col ext_access
+                    // clear the column list
                     Class_References.List_TBL = new List<string>();
                     // The new list is already empty, so this Clear has no effect. List_TBL, which
                     // held table names from Load_Tables, now holds column names.
@@ -252,7 +252,7 @@ namespace TalroBex
                         // get selected col name and remove __
                         string colname = col.Header.ToString().Replace("__","_");
 
-                        // load to ext_access
+                        // load to the column list
                         Class_References.List_TBL.Add(colname);
                     }
 
@@ -313,10 +313,6 @@ namespace TalroBex
                 var dataGridRow = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromItem(DataGrid1.Items[DataGrid1.SelectedIndex]);
                 dataGridRow.MoveFocus(new System.Windows.Input.TraversalRequest(FocusNavigationDirection.Next));
 
-                // edit first column
-                DataGridCellInfo cell = DataGrid1.CurrentCell;
-                DataGridColumn col = cell.Column;
-
                 // Runs only on success, so on a failed add the catch lists the index columns from
                 // the previous GetIndexCols call, or none on the first try.
                 GetIndexCols();
@@ -332,9 +328,6 @@ namespace TalroBex
                     indexcolname = indexcolname + str + ",  ";
                 }
 
-                string strCount;
-                strCount = "";
-                strCount = TBL_ACCESS.Rows.Count.ToString(); 
                 MessageBox.Show("Can not create new index number in columns \n" + indexcolname + "\nDuplicate must be removed before new record can be added",
                     "Record Add Error", MessageBoxButton.OK, MessageBoxImage.Error);
                 Class_References.NewRecord = false;
@@ -355,16 +348,15 @@ namespace TalroBex
 
             string selected_database = Class_References.Access_DB_Selected;
 
-            // open access ext_access connection
+            // open access database connection
             OLEConnection_TEMP.ConnectionString = "Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + selected_database + ";Persist Security Info=False";
             // Opening an already open connection throws, so an exception before the Close below
             // leaves the next call failing here.
             OLEConnection_TEMP.Open();
 
-            DataTable index = new DataTable();
             // Index restrictions are catalog, schema, index name, type and table name; only the
             // table name, at position 4, is set.
-            index = OLEConnection_TEMP.GetOleDbSchemaTable(OleDbSchemaGuid.Indexes,
+            DataTable index = OLEConnection_TEMP.GetOleDbSchemaTable(OleDbSchemaGuid.Indexes,
                     new object[] { null, null, null, null, Class_References.Access_tbl_Selected });// table name
             foreach (DataRow row in index.Rows)
             {
@@ -917,7 +909,6 @@ namespace TalroBex
             DataGrid1.ScrollIntoView(DataGrid1.Items[DataGrid1.SelectedIndex], DataGrid1.Columns[Class_References.col_index]);
             // the layout pass realizes the scrolled-to row, so its container and cell exist below
             DataGrid1.UpdateLayout();
-            var dataGridRow = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromItem(DataGrid1.Items[intnew]);
 
             // set current cell
             DataGrid1.CurrentCell = new DataGridCellInfo(DataGrid1.Items[intnew], DataGrid1.Columns[Class_References.col_index]);
@@ -1051,10 +1042,6 @@ namespace TalroBex
             DataGrid1.UpdateLayout();
             var dataGridRow = (DataGridRow)DataGrid1.ItemContainerGenerator.ContainerFromItem(DataGrid1.Items[DataGrid1.SelectedIndex]);
             dataGridRow.MoveFocus(new System.Windows.Input.TraversalRequest(FocusNavigationDirection.Next));
-
-            // edit first column
-            DataGridCellInfo cell = DataGrid1.CurrentCell;
-            DataGridColumn col = cell.Column;
 
 
             EvnAccess_TriggerAddrecordStatus();
@@ -1275,7 +1262,6 @@ namespace TalroBex
             DataGridColumnHeader header = sender as DataGridColumnHeader;
             // header.Content is null on the filler header past the last column, so this line
             // throws when that header is hovered.
-            int displayIndex = header.DisplayIndex;
             string headerName = header.Content.ToString().Replace("__","_");
             Class_References.SelectedColname = headerName;
         }
@@ -1376,7 +1362,7 @@ namespace TalroBex
                 Window win2 = window as Window;
                 // A non-Window element in the collection would make win2 null; Application.Windows
                 // holds only Window objects.
-                if ( win2.Name.ToString() == "WindowBatchLoad")
+                if ( win2.Name == "WindowBatchLoad")
                 {
                     running = true;
                 }
@@ -1400,7 +1386,7 @@ namespace TalroBex
             foreach (var window in wc)
             {
                 Window win2 = window as Window;
-                if (win2.Name.ToString() == "WindowBatchLoad")
+                if (win2.Name == "WindowBatchLoad")
                 {
                     running = true;
                 }

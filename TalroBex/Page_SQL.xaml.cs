@@ -392,8 +392,8 @@ namespace TalroBex
 
                     //grab value from index (PK) column
                     int indexColNo = TBL_SQL.Columns.IndexOf(Class_References.PK_TBL);
-                    DataColumn xx = TBL_SQL.Columns[Class_References.SelectedColname]; // xx is the data type of the current column
-                    Type t = xx.DataType;
+                    DataColumn column = TBL_SQL.Columns[Class_References.SelectedColname]; // the current column, whose data type is read
+                    Type t = column.DataType;
                     Class_References.SelectedColType = t.Name;
                     Console.WriteLine("Col Type: "+ Class_References.SelectedColType);
 
@@ -677,9 +677,9 @@ namespace TalroBex
             Connection_TEMP.Open();
 
             //Get all uniqiue indexes that are not Duplicate
-            DataTable betwt = Connection_TEMP.GetSchema("Columns", new[] { "UNIQUE", null, Class_References.Selected_TBL });
+            DataTable columns = Connection_TEMP.GetSchema("Columns", new[] { "UNIQUE", null, Class_References.Selected_TBL });
 
-            foreach (DataRow r in betwt.Rows)
+            foreach (DataRow r in columns.Rows)
             {
                 if (r["UNIQUE"].ToString() == "True")
                 {
@@ -964,7 +964,6 @@ namespace TalroBex
 
         private void Datagrid1_CM_CopyRecord(object sender, RoutedEventArgs e)
         {
-            int n0 = DataGrid1.SelectedIndex;
             // Only a reference to the row is kept, so later edits to the source row show up in
             // what gets pasted. It is the selected grid row's own record, so a sorted view copies
             // the row that is shown.
@@ -973,29 +972,26 @@ namespace TalroBex
 
         private void Datagrid1_CM_PasteRecord(object sender, RoutedEventArgs e)
         {
-            int n = DataGrid1.SelectedIndex;
             //get selected row to paste data into; nothing to paste before a copy
-            DataRow RR0 = (DataGrid1.SelectedItem as DataRowView)?.Row;
-            if (RR0 == null || sourceRow == null) return;
+            DataRow targetRow = (DataGrid1.SelectedItem as DataRowView)?.Row;
+            if (targetRow == null || sourceRow == null) return;
             // The row's values are replaced in memory only. A new row pasted into is saved when the
             // adapter next updates; an existing row gets only the cells edited afterwards.
-            RR0.ItemArray = sourceRow.ItemArray.Clone() as object[];
+            targetRow.ItemArray = sourceRow.ItemArray.Clone() as object[];
         }
 
         private void CopyCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            int n0 = DataGrid1.SelectedIndex;
             sourceRow = (DataGrid1.SelectedItem as DataRowView)?.Row;
             Console.WriteLine("copy");
         }
 
         private void PasteCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            int n = DataGrid1.SelectedIndex;
             //get selected row to paste data into
-            DataRow RR0 = (DataGrid1.SelectedItem as DataRowView)?.Row;
-            if (RR0 == null || sourceRow == null) return;
-            RR0.ItemArray = sourceRow.ItemArray.Clone() as object[];
+            DataRow targetRow = (DataGrid1.SelectedItem as DataRowView)?.Row;
+            if (targetRow == null || sourceRow == null) return;
+            targetRow.ItemArray = sourceRow.ItemArray.Clone() as object[];
             Console.WriteLine("paste");
         }
 
