@@ -110,14 +110,13 @@ namespace TalroBex
 
             // Batch files are found only in the program's own folder, not the working directory.
             string getCurrentFilePath = AppDomain.CurrentDomain.BaseDirectory;
-            var Files_Location = getCurrentFilePath;
 
             // Process the file
-            string[] Current_Type_Files = Directory.GetFiles(Files_Location);
+            string[] Current_Type_Files = Directory.GetFiles(getCurrentFilePath);
             foreach (var Current_Type_File in Current_Type_Files)
             {
                 FileInfo _myFile = new FileInfo(Current_Type_File);
-                Console.WriteLine(_myFile.Extension.ToString());
+                Console.WriteLine(_myFile.Extension);
                 // The extension compare is case-sensitive, so a file ending in ".BLF" is skipped.
                 if (_myFile.Extension == ".blf")
                 {
@@ -128,7 +127,7 @@ namespace TalroBex
                         {
                             // ReadToEnd consumes the whole file, so this loop body runs once per
                             // file.
-                            var current_file = sr.ReadToEnd().ToString();
+                            var current_file = sr.ReadToEnd();
                             // Splitting on '\n' leaves '\r' on each line for Windows files; the
                             // Regex below strips it along with tabs.
                             string[] lines = current_file.Split('\n');
@@ -191,7 +190,7 @@ namespace TalroBex
                 // A search value other than the literal text "System.Int32" is wrapped for LIKE,
                 // e.g. "abc" becomes "%abc%" and matches any value containing abc.
                 string Value_Search;
-                if (Class_References.Value_Search.ToString() == "System.Int32")
+                if (Class_References.Value_Search == "System.Int32")
                 {
 
                     Value_Search = Class_References.Value_Search;
@@ -206,7 +205,7 @@ namespace TalroBex
 
                 // "*" means every row in the reference range is set, regardless of the search
                 // column.
-                if (Class_References.Value_Search.ToString() == "*")
+                if (Class_References.Value_Search == "*")
                 {
 
                            
@@ -229,7 +228,7 @@ namespace TalroBex
 
                     }
                 }
-                else if (Class_References.Value_Search.ToString() == "NULL")
+                else if (Class_References.Value_Search == "NULL")
                 {
 
                
