@@ -720,13 +720,13 @@ namespace TalroBex
                 try
                 {
                     // the key goes in as a parameter of the key column's own type, text or number
-                    object ipk = Convert.ChangeType(Class_References.PK_Value, TBL_ACCESS.Columns[Class_References.PK_TBL].DataType);
+                    object pkValue = Convert.ChangeType(Class_References.PK_Value, TBL_ACCESS.Columns[Class_References.PK_TBL].DataType);
 
                     OleDbCommand c = new OleDbCommand();
 
                     c.Connection = OLEConnection_ACCESS;
                     c.CommandText = "DELETE FROM [" + Class_References.Selected_TBL + "] WHERE [" + Class_References.PK_TBL + "] = ?";
-                    c.Parameters.AddWithValue("@pkValue", ipk);
+                    c.Parameters.AddWithValue("@pkValue", pkValue);
 
                     c.ExecuteNonQuery();
 

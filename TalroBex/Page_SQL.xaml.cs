@@ -483,14 +483,14 @@ namespace TalroBex
                         if (!string.IsNullOrEmpty(Class_References.NewValue))   
                         {                            
                             string xindx = Convert.ToString(Class_References.PK_Value);
-                            object iNewsel = Convert.ChangeType(Class_References.NewValue, TBL_SQL.Columns[Class_References.SelectedColname].DataType, CultureInfo.InvariantCulture);
+                            object xvalue = Convert.ChangeType(Class_References.NewValue, TBL_SQL.Columns[Class_References.SelectedColname].DataType, CultureInfo.InvariantCulture);
 
                                 sqlcmd.Connection = Connection_SQL;
 
                                 sqlcmd.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] " +
                                 "SET [" + Class_References.SelectedColname + "] = @value" + 
                                 " where [" + Class_References.PK_TBL + "] = @key";
-                                sqlcmd.Parameters.AddWithValue("@value", iNewsel);
+                                sqlcmd.Parameters.AddWithValue("@value", xvalue);
                                 sqlcmd.Parameters.AddWithValue("@key", xindx);
                                 sqlcmd.ExecuteNonQuery();                         
                         }
