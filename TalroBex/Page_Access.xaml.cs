@@ -287,7 +287,7 @@ namespace TalroBex
             {
                 // add record
                 newRow = TBL_ACCESS.NewRow();
-                // PK_Type is set in CurrentCellChanged from the first row's key value, so a cell
+                // PK_Type is set in CurrentCellChanged from the key column's type, so a cell
                 // must have been visited first. With an empty PK_TBL the indexer throws and the
                 // catch runs.
                 if (Class_References.PK_Type == "String")
