@@ -502,13 +502,11 @@ namespace TelneDex
                 }
 
                 int totalCount = iend - istart;
-                int counter = Convert.ToInt32(rangestartSplit[3]);
-
-                DataRow dr = TBL_New.NewRow();
+                int counter = istart;
 
                 for (int i = 0; i < totalCount+1; i++)
                 {
-                    dr = TBL_New.Rows.Add("Device - "+i.ToString(), rangestartSplit[0] + "." + rangestartSplit[1] + "." + rangestartSplit[2] + "." + Convert.ToString(counter));
+                    TBL_New.Rows.Add("Device - "+i.ToString(), rangestartSplit[0] + "." + rangestartSplit[1] + "." + rangestartSplit[2] + "." + Convert.ToString(counter));
                     counter++;
                 }
 
@@ -613,21 +611,20 @@ namespace TelneDex
             int selectedIndex = DataGrid1.SelectedIndex;
             DataGrid1.SelectedItem = DataGrid1.Items[selectedIndex];
             DataRowView row = (DataRowView)DataGrid1.SelectedItem;
-            object ping_ip = row[1];
+            string ping_ip = row[1].ToString();
 
             options.DontFragment = true;
 
-            string data = "aaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaa";
-            byte[] buffer = Encoding.ASCII.GetBytes(data);
+            byte[] buffer = Encoding.ASCII.GetBytes("aaaaaaaaaaaaaaaaaaaaaaaaaaaaaaaa");
             int timeout = 150;
 
             try
             {
-                PingReply reply = pingSender.Send(ping_ip.ToString(), timeout, buffer, options);
+                PingReply reply = pingSender.Send(ping_ip, timeout, buffer, options);
 
                 if (reply.Status == IPStatus.Success)
                 {
-                    row[2] = GetMacByIP(ping_ip.ToString());
+                    row[2] = GetMacByIP(ping_ip);
                     row[3] = "Bytes=" + reply.Buffer.Length + "  Time=" + reply.RoundtripTime + "ms  TTL=" + reply.Options.Ttl;
                     row[4] = DateTime.Now.ToString();
                 }
@@ -836,12 +833,8 @@ namespace TelneDex
 
                 string[] getversion;
 
-                WebResponse wrs = request.GetResponse();
-         
-                Stream stm = wrs.GetResponseStream();
-
                 // Read the response stream
-                using (StreamReader streamReader = new StreamReader(stm))
+                using (StreamReader streamReader = new StreamReader(request.GetResponse().GetResponseStream()))
                 {
                     // And lets get our data
 
@@ -853,18 +846,16 @@ namespace TelneDex
                 Version newVersionNo;
 
                 Version oldVersion;
-                string version_string;
                 string[] oldVersionArr;
-                string result1;
+                string oldVersionSTR;
                
 
                 newVersion = string.Join(".", getversion[0], getversion[1], getversion[2], getversion[3]);               
                 newVersionNo = new Version(newVersion);
 
-                version_string = AssemblyVersion;
-                oldVersionArr = version_string.Split('.');
-                result1 = string.Join(".", oldVersionArr[0], oldVersionArr[1], oldVersionArr[2], oldVersionArr[3]);
-                oldVersion = new Version(result1);
+                oldVersionArr = AssemblyVersion.Split('.');
+                oldVersionSTR = string.Join(".", oldVersionArr[0], oldVersionArr[1], oldVersionArr[2], oldVersionArr[3]);
+                oldVersion = new Version(oldVersionSTR);
 
                 if (newVersionNo > oldVersion)
                 {
@@ -922,12 +913,8 @@ namespace TelneDex
                 //REM DOWNLOAD ZIP FILE
                 WebClient client = new WebClient();
                 client.DownloadFile("https://downloads.example/Downloads/TelneDex/TelneDex.zip", applicationPath + @"\TelneDex.zip");
-
-                WebClient client1 = new WebClient();
-                client1.DownloadFile("https://downloads.example/Downloads/Update/Update_Program.exe", applicationPath + @"\Update_Program.exe");
-
-                WebClient client3 = new WebClient();
-                client3.DownloadFile("https://downloads.example/Downloads/TelneDex/info.txt", applicationPath + @"\info.txt");
+                client.DownloadFile("https://downloads.example/Downloads/Update/Update_Program.exe", applicationPath + @"\Update_Program.exe");
+                client.DownloadFile("https://downloads.example/Downloads/TelneDex/info.txt", applicationPath + @"\info.txt");
 
                 if (File.Exists(applicationPath + @"\Update_Program.exe") == true)
                 {
