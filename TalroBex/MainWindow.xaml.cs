@@ -464,9 +464,7 @@ namespace TalroBex
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create("https://downloads.example/Downloads/TalroBex/version.txt");
                 request.UserAgent = "Hej";
                 string[] versions;
-                WebResponse response = request.GetResponse();
-                Stream dataStream = response.GetResponseStream();
-                using (StreamReader reader = new StreamReader(dataStream))
+                using (StreamReader reader = new StreamReader(request.GetResponse().GetResponseStream()))
                 {
                     string responseFromServer = reader.ReadToEnd();
                     versions = responseFromServer.Split('.');
@@ -526,12 +524,8 @@ namespace TalroBex
             {
                 WebClient webClient = new WebClient();
                 webClient.DownloadFile("https://downloads.example/Downloads/TalroBex/TalroBex.zip", _currpath + "\\TalroBex.zip");
-
-                WebClient webClient2 = new WebClient();
-                webClient2.DownloadFile("https://downloads.example/Downloads/Update/Update_Program.exe", _currpath + "\\Update_Program.exe"); //Update_Program downloaded and saved as _currpath + "\\Update_Program.exe"
-
-                WebClient webClient3 = new WebClient();
-                webClient3.DownloadFile("https://downloads.example/Downloads/TalroBex/info.txt", _currpath + "\\info.txt");
+                webClient.DownloadFile("https://downloads.example/Downloads/Update/Update_Program.exe", _currpath + "\\Update_Program.exe");
+                webClient.DownloadFile("https://downloads.example/Downloads/TalroBex/info.txt", _currpath + "\\info.txt");
 
                 if (File.Exists(_currpath + "\\Update_Program.exe"))
                 {
@@ -576,14 +570,12 @@ namespace TalroBex
         private void MenuItem_Help_Click(object sender, RoutedEventArgs e)
         {
             running = false;
-            WindowCollection all_window = Application.Current.Windows;
-            foreach (var win in all_window)
+            foreach (Window window in Application.Current.Windows)
             {
-                Window opentWin = win as Window;
-                if (opentWin.Name == "DBEditHelp")
+                if (window.Name == "DBEditHelp")
                 {
                     running = true;
-                    opentWin.WindowState = WindowState.Normal;
+                    window.WindowState = WindowState.Normal;
                 }
             }
 

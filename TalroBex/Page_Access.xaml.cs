@@ -1356,13 +1356,9 @@ namespace TalroBex
         {
             running = false;
             // only open if not already running
-            WindowCollection wc = Application.Current.Windows;
-            foreach (var window in wc)
+            foreach (Window window in Application.Current.Windows)
             {
-                Window win2 = window as Window;
-                // A non-Window element in the collection would make win2 null; Application.Windows
-                // holds only Window objects.
-                if ( win2.Name == "WindowBatchLoad")
+                if (window.Name == "WindowBatchLoad")
                 {
                     running = true;
                 }
@@ -1382,11 +1378,9 @@ namespace TalroBex
         {
             running = false;
             // only open if not already running
-            WindowCollection wc = Application.Current.Windows;
-            foreach (var window in wc)
+            foreach (Window window in Application.Current.Windows)
             {
-                Window win2 = window as Window;
-                if (win2.Name == "WindowBatchLoad")
+                if (window.Name == "WindowBatchLoad")
                 {
                     running = true;
                 }
