@@ -414,18 +414,13 @@ namespace TalroBex
                     Class_References.PK_Value = ((DataRowView)DataGrid1.Items[Convert.ToInt32(Class_References.SelectedRowint)]).Row.ItemArray[int_pkCol].ToString();
 
                     // update colname data types with selected table
-                    Type t = TBL_ACCESS.Columns[int_pkCol].DataType;
-                    Class_References.PK_Type = t.Name;
+                    Class_References.PK_Type = TBL_ACCESS.Columns[int_pkCol].DataType.Name;
                 }
                 Console.WriteLine("PK Type: " + Class_References.PK_Type);
 
-                DataColumn d_col = TBL_ACCESS.Columns[Class_References.SelectedColname];
-
-                Type t2 = d_col.DataType;
-
                 // Type names such as "String" or "Int32" drive the branches in UpdateCell,
                 // Add_New_Record and Find_This.
-                Class_References.SelectedColType = t2.Name;
+                Class_References.SelectedColType = TBL_ACCESS.Columns[Class_References.SelectedColname].DataType.Name;
 
                 Console.WriteLine("Col Type: " + Class_References.SelectedColType);
 
@@ -469,8 +464,6 @@ namespace TalroBex
                 if (col != null)
                 {
 
-
-                    string columnName = ((System.Windows.Data.Binding)col.Binding).Path.Path;
 
                     // A text column gives a TextBox, a Yes/No column a CheckBox.
                     TextBox el = e.EditingElement as TextBox;
@@ -574,9 +567,9 @@ namespace TalroBex
 
             }
 
-            catch (Exception exx)
+            catch (Exception ex)
             {
-                MessageBox.Show("Errorxxx " + exx.Message);
+                MessageBox.Show("Errorxxx " + ex.Message);
             }
         }  // end of UpdateCell()
 
@@ -595,9 +588,9 @@ namespace TalroBex
                     // Indexed by the edited column's name, so reordered columns still get their own value.
                     newRow[Class_References.SelectedColname] = Class_References.NewValue;
                 }
-                catch (Exception exu)
+                catch (Exception ex)
                 {
-                    MessageBox.Show(exu.Message);
+                    MessageBox.Show(ex.Message);
                 }
 
             }
@@ -702,8 +695,8 @@ namespace TalroBex
                 // record not updatated, remove manually
                 int index = DataGrid1.SelectedIndex;
                 DataGrid1.SelectedItem = DataGrid1.Items[index];
-                DataRowView rowv1 = (DataRowView)DataGrid1.SelectedItem;
-                rowv1.Delete();
+                DataRowView rowv = (DataRowView)DataGrid1.SelectedItem;
+                rowv.Delete();
 
                 if (Class_References.NewRecord)
                 {
@@ -736,10 +729,10 @@ namespace TalroBex
 
                     int index = DataGrid1.SelectedIndex;
                     DataGrid1.SelectedItem = DataGrid1.Items[index];
-                    DataRowView rowv2 = (DataRowView)DataGrid1.SelectedItem;
-                    rowv2.Delete();
+                    DataRowView rowv = (DataRowView)DataGrid1.SelectedItem;
+                    rowv.Delete();
                     // the record is gone from the file, so its row leaves the table too
-                    rowv2.Row.AcceptChanges();
+                    rowv.Row.AcceptChanges();
                 }
                 catch (Exception ex)
                 {
@@ -877,7 +870,7 @@ namespace TalroBex
             //    *************************************************************************************
 
             // get new found row index
-            int intnew = 0;
+            int dgIndex = 0;
             // The key is compared row by row, so each step costs one pass over the grid.
             foreach (DataRowView drv in DataGrid1.Items)
             {
@@ -899,11 +892,11 @@ namespace TalroBex
                     }
                 }
                 
-                intnew++;
+                dgIndex++;
             }
-            // Overrides the selection made in the loop. If no row matched, intnew equals the item
+            // Overrides the selection made in the loop. If no row matched, dgIndex equals the item
             // count and the indexer throws.
-            DataGrid1.SelectedItem = DataGrid1.Items[intnew];
+            DataGrid1.SelectedItem = DataGrid1.Items[dgIndex];
 
             // set focus on new row
             DataGrid1.ScrollIntoView(DataGrid1.Items[DataGrid1.SelectedIndex], DataGrid1.Columns[Class_References.col_index]);
@@ -911,7 +904,7 @@ namespace TalroBex
             DataGrid1.UpdateLayout();
 
             // set current cell
-            DataGrid1.CurrentCell = new DataGridCellInfo(DataGrid1.Items[intnew], DataGrid1.Columns[Class_References.col_index]);
+            DataGrid1.CurrentCell = new DataGridCellInfo(DataGrid1.Items[dgIndex], DataGrid1.Columns[Class_References.col_index]);
            
             // find selected row
             DataGridRow rowSelected = DataGrid1.ItemContainerGenerator.ContainerFromIndex(DataGrid1.SelectedIndex) as DataGridRow;
@@ -948,11 +941,10 @@ namespace TalroBex
         /// </summary>
         private void Datagrid1_CM_PasteRecord(object sender, RoutedEventArgs e)
         {
-            DataRow dr = newRow;
-            if (dr == null || sourceRow == null) return;
+            if (newRow == null || sourceRow == null) return;
 
 
-            dr.ItemArray = sourceRow.ItemArray.Clone() as object[];
+            newRow.ItemArray = sourceRow.ItemArray.Clone() as object[];
         }
 
         private void DataGrid1_KeyDown(object sender, KeyEventArgs e)
@@ -974,11 +966,10 @@ namespace TalroBex
 
         private void PasteCommand(object sender, ExecutedRoutedEventArgs e)
         {
-            DataRow dr = newRow;
-            if (dr == null || sourceRow == null) return;
+            if (newRow == null || sourceRow == null) return;
 
 
-            dr.ItemArray = sourceRow.ItemArray.Clone() as object[];
+            newRow.ItemArray = sourceRow.ItemArray.Clone() as object[];
         }
 
         private void DeleteCommand(object sender, ExecutedRoutedEventArgs e)
@@ -1131,7 +1122,7 @@ namespace TalroBex
             Hashtable hTable = new Hashtable();
             Hashtable duplicateHash = new Hashtable();
             List<DataRow> dupRows = new List<DataRow>();
-            List<DataRow> dupRows2 = new List<DataRow>();
+            List<DataRow> allDupRows = new List<DataRow>();
             foreach (DataRow dRow in dTable.Rows)
             {
                 // Hashtable compares boxed values by Equals. DBNull is a singleton, so empty cells
@@ -1159,20 +1150,20 @@ namespace TalroBex
                     // values differ in type but print alike.
                     if (DBrow[colName].ToString() == drow[colName].ToString())
                     {
-                        dupRows2.Add(DBrow);
+                        allDupRows.Add(DBrow);
                     }
                 }
             }
-            Class_References.InfoFound = dupRows2.Count();
+            Class_References.InfoFound = allDupRows.Count();
 
-            foreach (DataRow dr in dupRows2)
+            foreach (DataRow dr in allDupRows)
             {
 
-                DataRow row1 = Class_References.tbl_Duplicates.NewRow();
+                DataRow infoRow = Class_References.tbl_Duplicates.NewRow();
                 // "Ref" holds the primary-key value as text, blank for a table without one.
-                row1[0] = dTable.Columns.IndexOf(Class_References.PK_TBL) < 0 ? "" : dr[Class_References.PK_TBL].ToString();
-                row1[1] = dr[colName].ToString();
-                Class_References.tbl_Duplicates.Rows.Add(row1);
+                infoRow[0] = dTable.Columns.IndexOf(Class_References.PK_TBL) < 0 ? "" : dr[Class_References.PK_TBL].ToString();
+                infoRow[1] = dr[colName].ToString();
+                Class_References.tbl_Duplicates.Rows.Add(infoRow);
             }
         }
           
@@ -1219,14 +1210,14 @@ namespace TalroBex
             int refCounter = 1;
             foreach (var missnum in missingNumbers)
             {
-                DataRow row1 = Class_References.tbl_Missing.NewRow();
+                DataRow infoRow = Class_References.tbl_Missing.NewRow();
                
                     
                 // "Ref" is just a running number from 1, while "Value" is the missing key.
-                row1[0] = refCounter.ToString();
-                row1[1] = missnum.ToString();
+                infoRow[0] = refCounter.ToString();
+                infoRow[1] = missnum.ToString();
                 
-                Class_References.tbl_Missing.Rows.Add(row1);
+                Class_References.tbl_Missing.Rows.Add(infoRow);
                 refCounter++;
             }
 

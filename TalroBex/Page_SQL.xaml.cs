@@ -250,8 +250,7 @@ namespace TalroBex
                 // The key type is taken from the value in the first row. On an empty table, or one
                 // without a one-column key, PK_Type stays null, and later code treats null like a
                 // numeric key.
-                Type t =  TBL_SQL.Rows[0][Class_References.PK_TBL].GetType();            
-                Class_References.PK_Type = t.Name;
+                Class_References.PK_Type = TBL_SQL.Rows[0][Class_References.PK_TBL].GetType().Name;
             }
             else
             {
@@ -392,9 +391,7 @@ namespace TalroBex
 
                     //grab value from index (PK) column
                     int indexColNo = TBL_SQL.Columns.IndexOf(Class_References.PK_TBL);
-                    DataColumn column = TBL_SQL.Columns[Class_References.SelectedColname]; // the current column, whose data type is read
-                    Type t = column.DataType;
-                    Class_References.SelectedColType = t.Name;
+                    Class_References.SelectedColType = TBL_SQL.Columns[Class_References.SelectedColname].DataType.Name;
                     Console.WriteLine("Col Type: "+ Class_References.SelectedColType);
 
                     //save the Index number (a table without a one-column key has none, IndexOf gives -1)
@@ -883,11 +880,11 @@ namespace TalroBex
             // only removed from the local table, and the database is not touched.
             if (string.IsNullOrEmpty(Class_References.PK_Value) || ((DataRowView)DataGrid1.SelectedItem).Row.RowState == DataRowState.Added)
             {
-                int ronum0 = DataGrid1.SelectedIndex;
-                DataGrid1.SelectedItem = DataGrid1.Items[ronum0];
-                DataRowView r0 = (DataRowView)DataGrid1.SelectedItem;
+                int ronum = DataGrid1.SelectedIndex;
+                DataGrid1.SelectedItem = DataGrid1.Items[ronum];
+                DataRowView r = (DataRowView)DataGrid1.SelectedItem;
 
-                r0.Delete();
+                r.Delete();
 
                 if (Class_References.NewRecord)
                 {
@@ -1146,25 +1143,25 @@ namespace TalroBex
             Class_References.tbl_Duplicates.Columns.Add("Value");
 
             Hashtable hash = new Hashtable();
-            Hashtable hash2 = new Hashtable();
+            Hashtable duplicateHash = new Hashtable();
 
             ArrayList duplicateList = new ArrayList();
-            ArrayList duplicateList2 = new ArrayList();
+            ArrayList allDuplicateRows = new ArrayList();
 
             //isolate each column value and the primary key
             //this gets duplicates !!!!
             foreach (DataRow drow in dTable.Rows)
             {
-                // hash records every value already seen and hash2 records values already listed as
+                // hash records every value already seen and duplicateHash records values already listed as
                 // duplicates. Each duplicated value therefore adds exactly one row to
                 // duplicateList, the row of its second occurrence.
                 if (hash.Contains(drow[colName]))
                 {
-                    if (!hash2.Contains(drow[colName]))
+                    if (!duplicateHash.Contains(drow[colName]))
                     //no duplicate records wanted   
                     {
                         duplicateList.Add(drow);
-                        hash2.Add(drow[colName], string.Empty);
+                        duplicateHash.Add(drow[colName], string.Empty);
                     }
                 }
                 else
@@ -1178,30 +1175,30 @@ namespace TalroBex
             {
                 // Second pass: for each duplicated value, collect every row that holds it, the
                 // first occurrence included. For example, column values A, B, A, A give one entry
-                // in duplicateList, then rows 1, 3 and 4 in duplicateList2, so InfoFound is 3.
-                foreach (DataRow d2Row in dTable.Rows)
+                // in duplicateList, then rows 1, 3 and 4 in allDuplicateRows, so InfoFound is 3.
+                foreach (DataRow tableRow in dTable.Rows)
                 {
                     // Values are compared as text here, while the hashtables above compare boxed
                     // values.
-                    if (d2Row[colName].ToString() == dRow[colName].ToString())
+                    if (tableRow[colName].ToString() == dRow[colName].ToString())
                     {
-                        duplicateList2.Add(d2Row);
+                        allDuplicateRows.Add(tableRow);
                     }
                 }
             }
 
-            Class_References.InfoFound = duplicateList2.Count;
+            Class_References.InfoFound = allDuplicateRows.Count;
 
 
             //adds to datatable to have a format for display
-            foreach (DataRow dRow in duplicateList2)
+            foreach (DataRow dRow in allDuplicateRows)
             {
-                DataRow newRow = Class_References.tbl_Duplicates.NewRow();
+                DataRow infoRow = Class_References.tbl_Duplicates.NewRow();
                 // The Ref column shows the row's key, so every duplicate can be found in the grid;
                 // it is blank for a table without one.
-                newRow[0] = dTable.Columns.IndexOf(Class_References.PK_TBL) < 0 ? "" : dRow[Class_References.PK_TBL].ToString();
-                newRow[1] = dRow[colName].ToString();
-                Class_References.tbl_Duplicates.Rows.Add(newRow);
+                infoRow[0] = dTable.Columns.IndexOf(Class_References.PK_TBL) < 0 ? "" : dRow[Class_References.PK_TBL].ToString();
+                infoRow[1] = dRow[colName].ToString();
+                Class_References.tbl_Duplicates.Rows.Add(infoRow);
             }
 
 
@@ -1256,12 +1253,12 @@ namespace TalroBex
             int indx = 1;
             foreach (var item in missingList)
             {
-                DataRow newRow = Class_References.tbl_Missing.NewRow();
+                DataRow infoRow = Class_References.tbl_Missing.NewRow();
                 // Ref here is just a running number starting at 1, unlike the duplicate list,
                 // which shows keys.
-                newRow[0] = indx.ToString();
-                newRow[1] = item.ToString();
-                Class_References.tbl_Missing.Rows.Add(newRow);
+                infoRow[0] = indx.ToString();
+                infoRow[1] = item.ToString();
+                Class_References.tbl_Missing.Rows.Add(infoRow);
                 indx++;
             }
 
