@@ -220,8 +220,8 @@ namespace TalroBex
 
                     // Table and column names cannot be passed as parameters, so they are taken
                     // from the schema lookup and bracketed; start and stop are already integers.
-                    string query1 = @"UPDATE " + tableName + " SET " + replaceCol + " = ? WHERE REFERENCE >= " + start.ToString() + " AND REFERENCE <= " + stop.ToString();
-                    using (OleDbCommand command = new OleDbCommand(query1, ConnectionAccess))
+                    string query = @"UPDATE " + tableName + " SET " + replaceCol + " = ? WHERE REFERENCE >= " + start.ToString() + " AND REFERENCE <= " + stop.ToString();
+                    using (OleDbCommand command = new OleDbCommand(query, ConnectionAccess))
                     {
                         command.Parameters.AddWithValue("@Value_Replace", Value_Replace);
                         command.ExecuteNonQuery();
@@ -247,8 +247,8 @@ namespace TalroBex
 
                         // IS NULL is used because a parameter compared with = never matches a NULL
                         // value.
-                        string query1 = @"UPDATE " + tableName + " SET " + replaceCol + " = ? WHERE " + searchCol + " IS NULL AND REFERENCE >= " + start.ToString() + " AND REFERENCE <= " + stop.ToString();
-                        using (OleDbCommand command = new OleDbCommand(query1, ConnectionAccess))
+                        string query = @"UPDATE " + tableName + " SET " + replaceCol + " = ? WHERE " + searchCol + " IS NULL AND REFERENCE >= " + start.ToString() + " AND REFERENCE <= " + stop.ToString();
+                        using (OleDbCommand command = new OleDbCommand(query, ConnectionAccess))
                         {
                             command.Parameters.AddWithValue("@Value_Replace", Value_Replace);
                             command.ExecuteNonQuery();
@@ -270,8 +270,8 @@ namespace TalroBex
 
                     // OLE DB binds ? placeholders by position, so parameters must be added in the
                     // order replace, search, start, stop; the names are ignored.
-                    string query1 = @"UPDATE " + tableName + " SET " + replaceCol + " = ? WHERE " + searchCol + " LIKE ? AND REFERENCE >= ? AND REFERENCE <= ?";
-                    using (OleDbCommand command = new OleDbCommand(query1, ConnectionAccess))
+                    string query = @"UPDATE " + tableName + " SET " + replaceCol + " = ? WHERE " + searchCol + " LIKE ? AND REFERENCE >= ? AND REFERENCE <= ?";
+                    using (OleDbCommand command = new OleDbCommand(query, ConnectionAccess))
                     {
                         command.Parameters.AddWithValue("@Value_Replace", Value_Replace);
                         command.Parameters.AddWithValue("@Value_Search", Value_Search);
