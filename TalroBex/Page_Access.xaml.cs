@@ -390,7 +390,7 @@ namespace TalroBex
                 // update references
                 Class_References.SelectedColname = colname;
                 // DisplayIndex equals the DataTable column index only while the user has not
-                // reordered columns, so UpdateNewRow writes by the column name instead.
+                // reordered columns, so no cell is written by it.
                 Class_References.SelectedColindex = col.DisplayIndex;
                 Class_References.SelectedRowint = DataGrid1.Items.IndexOf(DataGrid1.CurrentItem).ToString();
 
