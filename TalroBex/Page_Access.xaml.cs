@@ -509,11 +509,10 @@ namespace TalroBex
                     {
                         if (!string.IsNullOrEmpty(Class_References.NewValue))
                         {
-                            string pkval = Convert.ToString(Class_References.PK_Value);
                             c.Connection = OLEConnection_ACCESS;
                             c.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] SET [" + Class_References.SelectedColname + "] = ? where [" + Class_References.PK_TBL + "] = ?";
                             c.Parameters.AddWithValue("@newValue", Class_References.NewValue);
-                            c.Parameters.AddWithValue("@pkValue", pkval ?? string.Empty);
+                            c.Parameters.AddWithValue("@pkValue", Class_References.PK_Value ?? string.Empty);
                             c.ExecuteNonQuery();
                         }
                     }
@@ -521,14 +520,13 @@ namespace TalroBex
                     {
                         if (!string.IsNullOrEmpty(Class_References.NewValue))
                         {
-                            string pkval = Convert.ToString(Class_References.PK_Value);
                             // The entry is converted to the column's own type (number, date, Yes/No)
                             // as the grid shows it, and sent as a parameter like the key.
                             object typedValue = Convert.ChangeType(Class_References.NewValue, TBL_ACCESS.Columns[Class_References.SelectedColname].DataType, CultureInfo.InvariantCulture);
                             c.Connection = OLEConnection_ACCESS;
                             c.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] SET [" + Class_References.SelectedColname + "] = ? where [" + Class_References.PK_TBL + "] = ?";
                             c.Parameters.AddWithValue("@newValue", typedValue);
-                            c.Parameters.AddWithValue("@pkValue", pkval ?? string.Empty);
+                            c.Parameters.AddWithValue("@pkValue", Class_References.PK_Value ?? string.Empty);
                             c.ExecuteNonQuery();
                         }
                     }
@@ -876,7 +874,7 @@ namespace TalroBex
             {
                 if (Class_References.PK_Type == "String")
                 {
-                    if (Convert.ToString(drv.Row[Class_References.PK_TBL]) == Convert.ToString(Class_References.List_pkeys[Class_References.Found_ListCount]))
+                    if (Convert.ToString(drv.Row[Class_References.PK_TBL]) == Class_References.List_pkeys[Class_References.Found_ListCount])
                     {
                         DataGrid1.SelectedItem = drv.Row;
                         break;

@@ -463,15 +463,13 @@ namespace TalroBex
                         // path.
                         if (!string.IsNullOrEmpty(Class_References.NewValue))
                         {                            
-                            string xindx = Convert.ToString(Class_References.PK_Value);
-
                                 sqlcmd.Connection = Connection_SQL;
 
                                 sqlcmd.CommandText = "UPDATE [" + Class_References.Selected_TBL + "] " +
                                 "SET [" + Class_References.SelectedColname + "] = @value" +
                                 " where [" + Class_References.PK_TBL + "] = @key";
                                 sqlcmd.Parameters.AddWithValue("@value", Class_References.NewValue);
-                                sqlcmd.Parameters.AddWithValue("@key", xindx);
+                                sqlcmd.Parameters.AddWithValue("@key", Class_References.PK_Value);
                                 sqlcmd.ExecuteNonQuery();                            
                         }
                     }
@@ -479,7 +477,6 @@ namespace TalroBex
                     {
                         if (!string.IsNullOrEmpty(Class_References.NewValue))   
                         {                            
-                            string xindx = Convert.ToString(Class_References.PK_Value);
                             object xvalue = Convert.ChangeType(Class_References.NewValue, TBL_SQL.Columns[Class_References.SelectedColname].DataType, CultureInfo.InvariantCulture);
 
                                 sqlcmd.Connection = Connection_SQL;
@@ -488,7 +485,7 @@ namespace TalroBex
                                 "SET [" + Class_References.SelectedColname + "] = @value" + 
                                 " where [" + Class_References.PK_TBL + "] = @key";
                                 sqlcmd.Parameters.AddWithValue("@value", xvalue);
-                                sqlcmd.Parameters.AddWithValue("@key", xindx);
+                                sqlcmd.Parameters.AddWithValue("@key", Class_References.PK_Value);
                                 sqlcmd.ExecuteNonQuery();                         
                         }
                     }
@@ -821,7 +818,7 @@ namespace TalroBex
             {
                 if (Class_References.PK_Type == "String")
                 {
-                    if (Convert.ToString(dgr.Row[Class_References.PK_TBL]) == Convert.ToString(Class_References.List_pkeys[Class_References.Found_ListCount]))
+                    if (Convert.ToString(dgr.Row[Class_References.PK_TBL]) == Class_References.List_pkeys[Class_References.Found_ListCount])
                     {
                         DataGrid1.SelectedItem = dgr.Row;
                         break;
